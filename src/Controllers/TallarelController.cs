@@ -1,0 +1,870 @@
+using ApplicationLayer;
+using DomainLayer;
+using InfrastructureLayer.Helper;
+using InfrastructureLayer.HelperClass;
+using InfrastructureLayer.Models.Responce;
+using InfrastructureLayer.ViewModels;
+using InfrastructureLayer.ViewModels.TallarelApi;
+using InfrastructureLayer.ViewModels.PostFilter;
+using InfrastructureLayer.ViewModels.PriceGold;
+using Tallarel.Api.HelperClass;
+using Tallarel.Api.HelperClass.Bot;
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Linq;
+using System.Net.Http;
+using System.Threading.Tasks;
+using System.Web.Http;
+using System.Web.Routing;
+
+namespace Tallarel.Api.Controllers
+{
+    public class TallarelController : ApiController
+    {
+        [HttpGet]
+        [Route("v1/m/tc/")]
+        public async Task<IHttpActionResult> TestConnection()
+        {
+            return Json(new f<string>("Ok"));
+        }
+
+        [HttpPost]
+        [Route("v1/m/insert/")]
+        public async Task<IHttpActionResult> Insert(ReqInsertTallarelViewModel req)
+        {
+            try
+            {
+                PriceService priceService = new PriceService();
+                var resInsertPrice = await priceService.InsertAsync(req.lableId, req.price.ToString(), req.receivedDataFrom, req.priceSourceId);
+                if (resInsertPrice.IsSuccess)
+                {
+                    SettingService settingService = new SettingService();
+                    var settingValueStr = settingService.GetItemByName("send_abshode_to_tv");
+
+                    int? settingValueInt = 0;
+                    switch (settingValueStr.Trim())
+                    {
+                        case "mesghal":
+                            settingValueInt = 32;
+                            break;
+                        case "mesghal_fardaei":
+                            settingValueInt = 59;
+                            break;
+                        case "mesghal_pasfardaei":
+                            settingValueInt = 60;
+                            break;
+                    }
+                    bool specialPriceSource = false;
+                    if (req.priceSourceId == 0)
+                    {
+
+                        var psDefault = PriceSourceService.GetDefaultPriceSource();
+                        if (psDefault != null)
+                        {
+                            specialPriceSource = psDefault.IsDefault;
+                            req.priceSourceId = psDefault.ID;
+                        }
+                    }
+                    else
+                    {
+                        var ps = PriceSourceService.GetPriceSourceById(req.priceSourceId);
+                        if (ps != null)
+                        {
+                            specialPriceSource = ps.IsDefault;
+                        }
+                    }
+
+                    if (specialPriceSource)
+                    {
+                        if (req.lableId == settingValueInt)
+                        {
+                            var re_Calc_Mesghal_Gram = await CalcGold.Calc_Mesghal_Gram_Async(req.price, $"calc by {req.price.ToString()}", true, null);
+                        }
+                    }
+                    else
+                    {
+
+                        if (req.lableId == 59)
+                        {
+                            var re_Calc_Mesghal_Gram = await CalcGold.Calc_Mesghal_Gram_Async(req.price, $"calc by PS {req.priceSourceId}", true, req.priceSourceId);
+                        }
+                    }
+
+                    //اگر تالا و نسبت طلا یکی از لیبل هارو داشت بقیه لیبل هارو رو محاسبه کن
+                    if (req.lableId == 23 || req.lableId == 1)
+                    {
+                        var re_Calc_Mesghal_Gram = CalcGold.Calc_TalaJahani_Async();
+                    }
+
+                    return Json(new d<bool, string>(true, "اطلاعات با موفقیت ثبت گردید."));
+                }
+                else
+                {
+                    return Json(new d<bool, string>(false, resInsertPrice.Message));
+                }
+            }
+            catch (Exception ex)
+            {
+                return Json(new d<bool, string>(false, "در روند اجرای برنامه خطایی رخ داد+++."));
+            }
+        }
+
+        [HttpPost]
+        [Route("v1/m/InsertPostMessage/")]
+        public async Task<IHttpActionResult> InsertPostMessage(ReqChannelMessage reqChannelMessage)
+        {
+            try
+            {
+                bool checkApiKey = false;
+                string reciveFrom = "";
+                string resultMessage = "";
+                switch (reqChannelMessage.ApiToken)
+                {
+                    case "<CLIENT_BOT_API_TOKEN>":
+                        reciveFrom = "ClientBot--" + reqChannelMessage.Username;
+                        checkApiKey = true;
+                        break;
+                    case "<CLIENT_BOT_API_TOKEN>-forward":
+                        reciveFrom = "ForwardFromChannel-" + reqChannelMessage.Username;
+                        checkApiKey = true;
+                        break;
+                    case "<SENDER_API_TOKEN>":
+                        reciveFrom = "SendBy-" + reqChannelMessage.Username;
+                        checkApiKey = true;
+                        break;
+                }
+
+                if (checkApiKey)
+                {
+                    //پیام کسی که به کانال فورد کرده است یا پیام کانال
+                    string msgPostByFwOrSelf = "پیام کانال :\r\n~~~~~~~~~~~~\r\n{0}\r\n~~~~~~~~~~~~\r\n<code>📌Matched By {1} Filter</code>\r\n<code>📖Results:</code>\r\n{2}\r\n⏰ReceiveReq: {3}\r\n⏰PostDteTime: {4}\r\n~~~~~~~~~~~~\r\n{5}";
+
+                    if (!string.IsNullOrEmpty(reqChannelMessage.Time))
+                    {
+                        reqChannelMessage.Time = $"{InfrastructureLayer.HelperClass.ConvertCalendar.MiladiToShamsi(DateTime.Now)} - {DateTime.Now.Hour}:{DateTime.Now.Minute}:{DateTime.Now.Second}";
+                    }
+
+                    if (!string.IsNullOrEmpty(reqChannelMessage.Event_date))
+                    {
+                        var tempDateTime = DateTime.Parse(reqChannelMessage.Event_date);
+                        reqChannelMessage.Event_date = $"{InfrastructureLayer.HelperClass.ConvertCalendar.MiladiToShamsi(tempDateTime)} - {tempDateTime.Hour}:{tempDateTime.Minute}:{tempDateTime.Second}";
+                    }
+
+                    PostFilterService _postFilter = new PostFilterService();
+                    var filtersByPost = _postFilter.GetListByUserNameChannel(reqChannelMessage.Username.ToLower());
+                    resultMessage += $"💡 Channel Filters: {filtersByPost.Entity.Count}" + Environment.NewLine + Environment.NewLine;
+                    if (filtersByPost.IsSuccess)
+                    {
+                        bool stopCheckFilter = false;
+                        string matchesFilter = "";
+                        int indexChannelFilter = 1;
+                        foreach (var pf in filtersByPost.Entity)
+                        {
+                            resultMessage += $"💡 Result Channel Filter {indexChannelFilter}" + Environment.NewLine;
+                            resultMessage += $"🔖 FilterName: {pf.Name}" + Environment.NewLine;
+                            resultMessage += $"—————————" + Environment.NewLine;
+                            if (reciveFrom.Contains("ForwardFromChannel") || pf.IsActive)
+                            {
+                                var resExpractPriceInChannelMessage = _postFilter.ExtractPriceInChannelMessageById(pf.Id, reqChannelMessage.Message);
+                                if (resExpractPriceInChannelMessage.IsSuccess)
+                                {
+                                    PriceService _priceService = new PriceService();
+                                    int countTrueFilter = 0;
+                                    string prices = "";
+                                    resultMessage += $"▫️ Item Filter : {resExpractPriceInChannelMessage.Entity.Count}" + Environment.NewLine;
+                                    foreach (var item in resExpractPriceInChannelMessage.Entity)
+                                    {
+                                        var stringValue = CheckStr.ConvertNumberToEn(item.Value);
+                                        if (CheckStr.IsNumeric(stringValue))
+                                        {
+                                            var res = await _priceService.InsertAsync(item.Key, CheckStr.ConvertNumberToEn(item.Value), reciveFrom);
+                                            if (res.IsSuccess)
+                                            {
+                                                SettingService settingService = new SettingService();
+                                                var settingValueStr = settingService.GetItemByName("send_abshode_to_tv");
+
+                                                int? settingValueInt = 0;
+                                                switch (settingValueStr.Trim())
+                                                {
+                                                    case "mesghal":
+                                                        settingValueInt = 32;
+                                                        break;
+                                                    case "mesghal_fardaei":
+                                                        settingValueInt = 59;
+                                                        break;
+                                                    case "mesghal_pasfardaei":
+                                                        settingValueInt = 60;
+                                                        break;
+                                                }
+
+                                                if (item.Key == settingValueInt)
+                                                {
+                                                    ReportLablePriceService _ReportLablePrice = new ReportLablePriceService();
+                                                    var resultMesghalAbsheh = _ReportLablePrice.GetReportLablePrice(item.Key);
+                                                    double mesghalnew = resultMesghalAbsheh.Entity.SalePrice ?? 0;
+                                                    var re_Calc_Mesghal_Gram = await CalcGold.Calc_Mesghal_Gram_Async(mesghalnew, $"{reciveFrom}& CalcByApi", true);
+                                                }
+
+                                                //اگر تالا و نسبت طلا یکی از لیبل هارو داشت بقیه لیبل هارو رو محاسبه کن
+                                                if (item.Key == 23 || item.Key == 1)
+                                                {
+                                                    ReportLablePriceService _ReportLablePrice = new ReportLablePriceService();
+                                                    var resultGoldRatioPossition = _ReportLablePrice.GetReportLablePriceByLableId(23);
+                                                    var resultTala = _ReportLablePrice.GetReportLablePriceByLableId(1);
+
+                                                    if (resultGoldRatioPossition.IsSuccess && resultTala.IsSuccess)
+                                                    {
+                                                        //محاسبه تالا جواهری
+                                                        var resTalaJahani = PriceHelper.RoundTooman((resultGoldRatioPossition.Entity.NewPrice * resultTala.Entity.NewPrice) / 9.57, 1000);
+                                                        var res1 = await _priceService.InsertAsync(57, resTalaJahani.ToString(), "ClientBot calc");
+                                                    }
+                                                }
+
+                                                prices += "✅ [" + item.Key + "] - { " + item.Value + " }" + Environment.NewLine;
+                                            }
+                                            else
+                                            {
+                                                prices += "⛔️ [" + item.Key + "] - { " + item.Value + " }" + Environment.NewLine;
+                                            }
+                                        }
+                                        else
+                                        {
+                                            prices += $"⚠️ Not Number: {item.Value} " + Environment.NewLine;
+                                        }
+
+                                        countTrueFilter++;
+                                    }
+
+                                    resultMessage += prices + Environment.NewLine;
+                                }
+                                else
+                                {
+                                    resultMessage += resExpractPriceInChannelMessage.Message + Environment.NewLine;
+                                }
+                            }
+                            else
+                            {
+                                resultMessage += "فیلتر غیر فعال" + Environment.NewLine;
+                            }
+                            resultMessage += "—————————" + Environment.NewLine + Environment.NewLine;
+                            indexChannelFilter++;
+                        }
+                    }
+                    else
+                    {
+                        resultMessage += "فیلتری برای این کانال پیدا نشد" + Environment.NewLine;
+                    }
+                }
+                else
+                {
+                    return Json(new d<bool, string>(false, "توکن منقضی شده است."));
+                }
+
+                resultMessage += $"⏰ReceiveReq: {reqChannelMessage.Time}" + Environment.NewLine;
+                resultMessage += $"⏰PostDteTime: {reqChannelMessage.Event_date}" + Environment.NewLine + Environment.NewLine;
+
+                resultMessage += $"📥 {reciveFrom}";
+
+
+                return Json(new d<bool, string>(true, resultMessage));
+            }
+            catch (Exception ex)
+            {
+                return Json(new d<bool, string>(false, ex.Message));
+            }
+        }
+
+        [HttpPost]
+        [Route("v1/m/InsertPostMessageOns/")]
+        public async Task<IHttpActionResult> InsertPostMessageOns(ReqChannelMessage reqChannelMessage)
+        {
+            try
+            {
+                bool checkApiKey = false;
+                string reciveFrom = "";
+                string resultMessage = "";
+                switch (reqChannelMessage.ApiToken)
+                {
+                    case "<CLIENT_BOT_API_TOKEN>":
+                        reciveFrom = "ClientBot-mohiti-" + reqChannelMessage.Username;
+                        checkApiKey = true;
+                        break;
+                    case "<CLIENT_BOT_API_TOKEN>-forward":
+                        reciveFrom = "ForwardFromChannel-" + reqChannelMessage.Username;
+                        checkApiKey = true;
+                        break;
+                    case "<SENDER_API_TOKEN>":
+                        reciveFrom = "SendBy-" + reqChannelMessage.Username;
+                        checkApiKey = true;
+                        break;
+                }
+
+                if (checkApiKey)
+                {
+                    //پیام کسی که به کانال فورد کرده است یا پیام کانال
+                    string msgPostByFwOrSelf = "پیام کانال :\r\n~~~~~~~~~~~~\r\n{0}\r\n~~~~~~~~~~~~\r\n<code>📌Matched By {1} Filter</code>\r\n<code>📖Results:</code>\r\n{2}\r\n⏰ReceiveReq: {3}\r\n⏰PostDteTime: {4}\r\n~~~~~~~~~~~~\r\n{5}";
+
+                    if (!string.IsNullOrEmpty(reqChannelMessage.Time))
+                    {
+                        reqChannelMessage.Time = $"{InfrastructureLayer.HelperClass.ConvertCalendar.MiladiToShamsi(DateTime.Now)} - {DateTime.Now.Hour}:{DateTime.Now.Minute}:{DateTime.Now.Second}";
+                    }
+
+                    if (!string.IsNullOrEmpty(reqChannelMessage.Event_date))
+                    {
+                        var tempDateTime = DateTime.Parse(reqChannelMessage.Event_date);
+                        reqChannelMessage.Event_date = $"{InfrastructureLayer.HelperClass.ConvertCalendar.MiladiToShamsi(tempDateTime)} - {tempDateTime.Hour}:{tempDateTime.Minute}:{tempDateTime.Second}";
+                    }
+
+                    PostFilterService _postFilter = new PostFilterService();
+                    var filtersByPost = _postFilter.GetListByUserNameChannel(reqChannelMessage.Username.ToLower());
+                    resultMessage += $"💡 Channel Filters: {filtersByPost.Entity.Count}" + Environment.NewLine + Environment.NewLine;
+                    if (filtersByPost.IsSuccess)
+                    {
+                        bool stopCheckFilter = false;
+                        string matchesFilter = "";
+                        int indexChannelFilter = 1;
+                        foreach (var pf in filtersByPost.Entity)
+                        {
+                            resultMessage += $"💡 Result Channel Filter {indexChannelFilter}" + Environment.NewLine;
+                            resultMessage += $"🔖 FilterName: {pf.Name}" + Environment.NewLine;
+                            resultMessage += $"—————————" + Environment.NewLine;
+                            if (reciveFrom.Contains("ForwardFromChannel") || pf.IsActive)
+                            {
+                                var resExpractPriceInChannelMessage = _postFilter.ExtractPriceInChannelMessageById(pf.Id, reqChannelMessage.Message);
+                                if (resExpractPriceInChannelMessage.IsSuccess)
+                                {
+                                    PriceService _priceService = new PriceService();
+                                    int countTrueFilter = 0;
+                                    string prices = "";
+                                    resultMessage += $"▫️ Item Filter : {resExpractPriceInChannelMessage.Entity.Count}" + Environment.NewLine;
+                                    foreach (var item in resExpractPriceInChannelMessage.Entity)
+                                    {
+                                        var stringValue = CheckStr.ConvertNumberToEn(item.Value);
+                                        if (CheckStr.IsFloatOrIntOrDouble(stringValue))
+                                        {
+                                            var res = await _priceService.InsertAsync(item.Key, CheckStr.ConvertNumberToEn(item.Value), reciveFrom);
+                                            if (res.IsSuccess)
+                                            {
+                                                SettingService settingService = new SettingService();
+                                                var settingValueStr = settingService.GetItemByName("send_abshode_to_tv");
+
+                                                int? settingValueInt = 0;
+                                                switch (settingValueStr.Trim())
+                                                {
+                                                    case "mesghal":
+                                                        settingValueInt = 32;
+                                                        break;
+                                                    case "mesghal_fardaei":
+                                                        settingValueInt = 59;
+                                                        break;
+                                                    case "mesghal_pasfardaei":
+                                                        settingValueInt = 60;
+                                                        break;
+                                                }
+
+                                                if (item.Key == settingValueInt)
+                                                {
+                                                    ReportLablePriceService _ReportLablePrice = new ReportLablePriceService();
+                                                    var resultMesghalAbsheh = _ReportLablePrice.GetReportLablePrice(item.Key);
+                                                    double mesghalnew = resultMesghalAbsheh.Entity.SalePrice ?? 0;
+                                                    var re_Calc_Mesghal_Gram = await CalcGold.Calc_Mesghal_Gram_Async(mesghalnew, $"{reciveFrom}& CalcByApi", true);
+                                                }
+
+                                                //اگر تالا و نسبت طلا یکی از لیبل هارو داشت بقیه لیبل هارو رو محاسبه کن
+                                                if (item.Key == 23 || item.Key == 1)
+                                                {
+                                                    ReportLablePriceService _ReportLablePrice = new ReportLablePriceService();
+                                                    var resultGoldRatioPossition = _ReportLablePrice.GetReportLablePriceByLableId(23);
+                                                    var resultTala = _ReportLablePrice.GetReportLablePriceByLableId(1);
+
+                                                    if (resultGoldRatioPossition.IsSuccess && resultTala.IsSuccess)
+                                                    {
+                                                        //محاسبه تالا جواهری
+                                                        var resTalaJahani = PriceHelper.RoundTooman((resultGoldRatioPossition.Entity.NewPrice * resultTala.Entity.NewPrice) / 9.57, 1000);
+                                                        var res1 = await _priceService.InsertAsync(57, resTalaJahani.ToString(), "ClientBot calc");
+                                                    }
+                                                }
+
+                                                prices += "✅ [" + item.Key + "] - { " + item.Value + " }" + Environment.NewLine;
+                                            }
+                                            else
+                                            {
+                                                prices += "⛔️ [" + item.Key + "] - { " + item.Value + " }" + Environment.NewLine;
+                                            }
+                                        }
+                                        else
+                                        {
+                                            prices += "⚠️ Not Number" + Environment.NewLine;
+                                        }
+
+                                        countTrueFilter++;
+                                    }
+
+                                    resultMessage += prices + Environment.NewLine;
+                                }
+                                else
+                                {
+                                    resultMessage += resExpractPriceInChannelMessage.Message + Environment.NewLine;
+                                }
+                            }
+                            else
+                            {
+                                resultMessage += "فیلتر غیر فعال" + Environment.NewLine;
+                            }
+                            resultMessage += "—————————" + Environment.NewLine + Environment.NewLine;
+                            indexChannelFilter++;
+                        }
+                    }
+                    else
+                    {
+                        resultMessage += "فیلتری برای این کانال پیدا نشد" + Environment.NewLine;
+                    }
+                }
+                else
+                {
+                    await BotApi.SendMessageToChannelIncoming("توکن منقضی شده است.");
+                    return Json(new d<bool, string>(false, "توکن منقضی شده است."));
+                }
+
+                resultMessage += $"⏰ReceiveReq: {reqChannelMessage.Time}" + Environment.NewLine;
+                resultMessage += $"⏰PostDteTime: {reqChannelMessage.Event_date}" + Environment.NewLine + Environment.NewLine;
+
+                resultMessage += $"📥 {reciveFrom}";
+
+                await BotApi.SendMessageToChannelIncoming(reqChannelMessage.Message + Environment.NewLine + "~~~~~~~~~~~~" + Environment.NewLine + resultMessage);
+
+                return Json(new d<bool, string>(true, resultMessage));
+            }
+            catch (Exception ex)
+            {
+                await BotApi.SendMessageToChannelIncoming("در روند اجرای برنامه خطایی رخ داد.");
+                return Json(new d<bool, string>(false, ex.Message));
+            }
+        }
+
+        [HttpPost]
+        [Route("v1/m/lstprices/")]
+        public async Task<IHttpActionResult> InserListPriceT(ReqInsertListTallarelViewModel req)
+        {
+            try
+            {
+                if (req == null)
+                {
+                    return Json(new d<bool, string>(false, "Req Is Null"));
+                }
+
+                //خواندن لابل های کهن
+                LablePriceService _lableService = new LablePriceService();
+                var lables = _lableService.GetAll();
+
+                string resMsg = "";
+
+                string msgPost = "";
+                msgPost = req.receivedDataFrom + InfrastructureLayer.HelperClass.ConvertCalendar.MiladiToShamsi(DateTime.Now) + $" {DateTime.Now.Hour}:{DateTime.Now.Minute}:{DateTime.Now.Second}" + Environment.NewLine;
+
+                foreach (var item in req.ListPrice)
+                {
+                    DomainLayer.LablePrice findLable = lables.Entity.Find(m => m.Id == item.lableId);
+                    msgPost += $"{findLable.FaName} : {CheckStr.ToSplitPrice(item.price.ToString())}" + Environment.NewLine;
+
+                    PriceService priceService = new PriceService();
+
+                    //بررسی اینکه قیمت جدید قبلا درج شده یا خیر!
+                    ReportLablePriceService reportService = new ReportLablePriceService();
+                    var lastPrice = reportService.GetReportLablePriceByLableId(item.lableId);
+                    if (lastPrice!=null)
+                    {
+                        if (lastPrice.Entity.NewPrice != item.price)
+                        {
+                            var res = await priceService.InsertAsync(item.lableId, item.price.ToString(), req.receivedDataFrom);
+                            if (res.IsSuccess)
+                            {
+                                resMsg += $"{item.lableId}-{item.price} -{"OK!"}" + Environment.NewLine;
+                            }
+                            else
+                            {
+                                resMsg += $"{item.lableId}-{item.price} -{res.Message}" + Environment.NewLine;
+                            }
+                        }
+                        else
+                        {
+                            resMsg += $"{item.lableId}-{item.price} -{"new price equal last price"}" + Environment.NewLine;
+                        }
+                    }
+                    else
+                    {
+                        resMsg += $"{item.lableId}-{item.price} -{lastPrice.Message}" + Environment.NewLine;
+                    }
+
+
+
+                }
+
+                string token = ConfigurationManager.AppSettings["token"];
+                var botClient = new Telegram.Bot.TelegramBotClient(token);
+                var msg = await botClient.SendTextMessageAsync(chatId: "@samplepricechannel", msgPost);
+
+                return Json(new d<bool, string>(true, resMsg));
+            }
+            catch (Exception ex)
+            {
+                return Json(new d<bool, string>(false, "در درج قیمت خطایی رخ داد."));
+            }
+        }
+
+        [HttpGet]
+        [Route("v1/m/lstlables/")]
+        public IHttpActionResult GetAllLableList()
+        {
+            try
+            {
+                //خواندن لابل های کهن
+                LablePriceService _lableService = new LablePriceService();
+                var lables = _lableService.GetAll();
+                if (lables.IsSuccess)
+                {
+                    List<LablePriceViewModel> resLables = new List<LablePriceViewModel>();
+                    foreach (var item in lables.Entity)
+                    {
+                        resLables.Add(new LablePriceViewModel()
+                        {
+                            Id = item.Id,
+                            FaName = item.FaName,
+                            EnName = item.EnName
+                        });
+                    }
+                    return Json(new e<bool, string, List<LablePriceViewModel>>(true, "لیست با موفقیت بارگزاری شد.", resLables));
+                }
+                else
+                {
+                    return Json(new d<bool, string>(false, "در بارگزاری لیست خطایی رخ داد."));
+                }
+            }
+            catch (Exception ex)
+            {
+                return Json(new d<bool, string>(false, "در انجام عملیات خطایی رخ داد."));
+            }
+        }
+
+
+        [HttpGet]
+        [Route("v1/m/prices/")]
+        public IHttpActionResult GetUpdateAllPrices()
+        {
+            try
+            {
+                ReportLablePriceService _reportService = new ReportLablePriceService();
+                ResponceEntityModel<List<ReportLablePrice>> res = _reportService.GetReportLablePrice();
+
+                List<PriceApi> priceApi = new List<PriceApi>();
+                if (res.IsSuccess)
+                {
+                    foreach (var item in res.Entity)
+                    {
+                        priceApi.Add(new PriceApi
+                        {
+                            api_updated_at = item.PerDateCreateNewPrice,
+                            api_updated_at_DateTime = item.DateTimeCreateNewPrice,
+                            price = item.NewPrice.ToString(),
+                            pre_price = item.PrePrice.ToString(),
+                            min = item.MinPrice.ToString(),
+                            max = item.MaxPrice.ToString(),
+                            diff = item.Diff.ToString(),
+                            diff_percent = item.Diff_percent,
+                            direction = item.DirectionPrice,
+                            slug = item.LableEnName,
+                            f_slug = item.LableFaName,
+                            priceBuy = item.BuyPrice.ToString(),
+                            priceSale = item.SalePrice.ToString(),
+                        });
+                    }
+
+                    return Json(new g<bool, List<PriceApi>, string>(true, priceApi, "قیمت ها با موفقیت بارگزاری گردید."));
+                }
+                else
+                {
+                    return Json(new g<bool, string, string>(false, "", "در انجام عملیات خطایی رخ داد."));
+                }
+            }
+            catch (Exception ex)
+            {
+                return Json(new d<bool, string>(true, "در روند اجرای برنامه خطایی رخ داد."));
+            }
+        }
+
+        [HttpGet]
+        [Route("v1/m/Goldprices/")]
+        public IHttpActionResult GetUpdatePrices()
+        {
+            try
+            {
+                List<int> lstLableIdGold = new List<int>();
+                lstLableIdGold.Add(1);
+                lstLableIdGold.Add(3);
+                lstLableIdGold.Add(14);
+                lstLableIdGold.Add(15);
+                lstLableIdGold.Add(16);
+                lstLableIdGold.Add(17);
+                lstLableIdGold.Add(23);
+                lstLableIdGold.Add(51);
+                lstLableIdGold.Add(52);
+                lstLableIdGold.Add(53);
+                lstLableIdGold.Add(57); //تالا جواهری محاسباتی
+
+                ReportLablePriceService _reportService = new ReportLablePriceService();
+                ResponceEntityModel<List<ReportLablePrice>> res = _reportService.GetReportLablePrice();
+
+                List<PriceApi> priceApi = new List<PriceApi>();
+                if (res.IsSuccess)
+                {
+                    foreach (var item in res.Entity)
+                    {
+                        if (lstLableIdGold.Any(m => m == item.LableId))
+                        {
+                            priceApi.Add(new PriceApi
+                            {
+                                api_updated_at = item.PerDateCreateNewPrice,
+                                api_updated_at_DateTime = item.DateTimeCreateNewPrice,
+                                price = item.NewPrice.ToString(),
+                                pre_price = item.PrePrice.ToString(),
+                                min = item.MinPrice.ToString(),
+                                max = item.MaxPrice.ToString(),
+                                diff = item.Diff.ToString(),
+                                diff_percent = item.Diff_percent,
+                                direction = item.DirectionPrice,
+                                slug = item.LableEnName,
+                                f_slug = item.LableFaName,
+                                priceBuy = item.BuyPrice.ToString(),
+                                priceSale = item.SalePrice.ToString(),
+                            });
+                        }
+                    }
+
+                    return Json(new g<bool, List<PriceApi>, string>(true, priceApi, "قیمت ها با موفقیت بارگزاری گردید."));
+                }
+                else
+                {
+                    return Json(new g<bool, string, string>(false, "", "در انجام عملیات خطایی رخ داد."));
+                }
+            }
+            catch (Exception ex)
+            {
+                return Json(new d<bool, string>(true, "در روند اجرای برنامه خطایی رخ داد."));
+            }
+        }
+
+        [HttpPost]
+        [Route("v1/m/priceGoldChannel/{lableId}/{token}")]
+        public IHttpActionResult GetUpdatePriceForChannel(int lableId, string token)
+        {
+            try
+            {
+                ReportLablePriceService _reportService = new ReportLablePriceService();
+                ResponceEntityModel<ReportLablePrice> getItemPrice = _reportService.GetReportLablePriceByLableId(lableId);
+
+                PriceApi priceApi = new PriceApi();
+                if (getItemPrice.IsSuccess)
+                {
+                    string direction = "";
+                    TempOldPriceService _oldPriceService = new TempOldPriceService();
+
+                    var resDirection = _oldPriceService.GetDirectionPrice(getItemPrice.Entity.LableId, getItemPrice.Entity.NewPrice, token);
+
+                    priceApi = new PriceApi
+                    {
+                        api_updated_at = getItemPrice.Entity.PerDateCreateNewPrice,
+                        api_updated_at_DateTime = getItemPrice.Entity.DateTimeCreateNewPrice,
+                        price = getItemPrice.Entity.NewPrice.ToString(),
+                        pre_price = "",
+                        min = getItemPrice.Entity.MinPrice.ToString(),
+                        max = getItemPrice.Entity.MaxPrice.ToString(),
+                        diff = "",
+                        diff_percent = "",
+                        direction = resDirection.Entity,
+                        slug = getItemPrice.Entity.LableEnName,
+                        f_slug = getItemPrice.Entity.LableFaName,
+                        priceBuy = getItemPrice.Entity.BuyPrice.ToString(),
+                    };
+
+                    TempOldPrice temp = new TempOldPrice { LableId = getItemPrice.Entity.LableId, Price = getItemPrice.Entity.NewPrice.ToString(), LableName = getItemPrice.Entity.LableEnName, Category = token, PriceNum = getItemPrice.Entity.NewPrice };
+                    var resTemp = _oldPriceService.InsertOrUpdate(temp);
+
+                    return Json(new g<bool, PriceApi, string>(true, priceApi, "قیمت با موفقیت بارگزاری گردید."));
+                }
+                else
+                {
+                    return Json(new g<bool, string, string>(false, "", getItemPrice.Message));
+                }
+            }
+            catch (Exception ex)
+            {
+                return Json(new d<bool, string>(true, "در روند اجرای برنامه خطایی رخ داد."));
+            }
+        }
+
+        [HttpPost]
+        [Route("v1/m/listPriceGoldChannel/")]
+        public IHttpActionResult GetUpdateListPriceForChannel(RequestListPriceGoldChannel req)
+        {
+            try
+            {
+
+                ReportLablePriceService _reportService = new ReportLablePriceService();
+                List<PriceApi> resp = new List<PriceApi>();
+
+                foreach (var lableId in req.LableIds)
+                {
+                    ResponceEntityModel<ReportLablePrice> getItemPrice = _reportService.GetReportLablePriceByLableId(lableId);
+
+                    PriceApi priceApi = new PriceApi();
+                    if (getItemPrice.IsSuccess)
+                    {
+                        string direction = "";
+                        TempOldPriceService _oldPriceService = new TempOldPriceService();
+
+                        var resDirection = _oldPriceService.GetDirectionPrice(getItemPrice.Entity.LableId, getItemPrice.Entity.NewPrice, req.Token);
+
+                        priceApi = new PriceApi
+                        {
+                            api_updated_at = getItemPrice.Entity.PerDateCreateNewPrice,
+                            api_updated_at_DateTime = getItemPrice.Entity.DateTimeCreateNewPrice,
+                            price = getItemPrice.Entity.NewPrice.ToString(),
+                            pre_price = "",
+                            min = getItemPrice.Entity.MinPrice.ToString(),
+                            max = getItemPrice.Entity.MaxPrice.ToString(),
+                            diff = "",
+                            diff_percent = "",
+                            direction = resDirection.Entity,
+                            slug = getItemPrice.Entity.LableEnName,
+                            f_slug = getItemPrice.Entity.LableFaName,
+                            priceBuy = getItemPrice.Entity.BuyPrice.ToString(),
+                            priceSale = getItemPrice.Entity.SalePrice.ToString(),
+                        };
+
+                        TempOldPrice temp = new TempOldPrice { LableId = getItemPrice.Entity.LableId, Price = getItemPrice.Entity.NewPrice.ToString(), LableName = getItemPrice.Entity.LableEnName, Category = req.Token, PriceNum = getItemPrice.Entity.NewPrice };
+                        var resTemp = _oldPriceService.InsertOrUpdate(temp);
+
+                        resp.Add(priceApi);
+
+                    }
+                }
+
+                return Json(new g<bool, List<PriceApi>, string>(true, resp, "قیمت با موفقیت بارگزاری گردید."));
+            }
+            catch (Exception ex)
+            {
+                return Json(new d<bool, string>(true, "در روند اجرای برنامه خطایی رخ داد."));
+            }
+        }
+
+        [HttpPost]
+        [Route("v1/m/RemoveExP/")]
+        public IHttpActionResult RemoveExtraPrices(int lableId, string perDate, bool AreYouSureForDelete = false)
+        {
+            try
+            {
+                PriceService priceService = new PriceService();
+                var res = priceService.RemoveExtraPrices(perDate, lableId, AreYouSureForDelete);
+                return Json(new d<bool, string>(true, res.Message));
+            }
+            catch (Exception ex)
+            {
+                return Json(new d<bool, string>(false, ex.Message));
+            }
+        }
+
+        [HttpPost]
+        [Route("v1/m/RemoveExPInYear/")]
+        public IHttpActionResult RemoveExtraPricesInMonth(int lableId, string Year, bool AreYouSureForDelete = false)
+        {
+            try
+            {
+                PriceService _priceService = new PriceService();
+                List<string> lstDays = new List<string>();
+                for (int i = 1; i <= 12; i++)
+                {
+                    switch (i)
+                    {
+                        case 1:
+                        case 2:
+                        case 3:
+                        case 4:
+                        case 5:
+                        case 6:
+                            for (int y = 1; y <= 31; y++)
+                            {
+                                lstDays.Add($"{Year}/{i}/{y}");
+                            }
+                            break;
+                        case 7:
+                        case 8:
+                        case 9:
+                        case 10:
+                        case 11:
+                            for (int y = 1; y <= 30; y++)
+                            {
+                                lstDays.Add($"{Year}/{i}/{y}");
+                            }
+                            break;
+                        case 12:
+                            for (int y = 1; y <= 29; y++)
+                            {
+                                lstDays.Add($"{Year}/{i}/{y}");
+                            }
+                            break;
+                    }
+
+                    string resString = "";
+                    foreach (var item in lstDays)
+                    {
+                        var res = _priceService.RemoveExtraPrices(item, lableId, AreYouSureForDelete);
+                    }
+                }
+                return Json(new d<bool, string>(true, $"ok"));
+            }
+            catch (Exception ex)
+            {
+                return Json(new d<bool, string>(false, ex.Message));
+            }
+        }
+
+        [HttpGet]
+        [Route("v1/m/GetDailyReport/")]
+        public IHttpActionResult GetDailyReport(int lableId, DateTime dateTime)
+        {
+            try
+            {
+                LablePriceService _lablePriceService = new LablePriceService();
+                PriceService _priceService = new PriceService();
+                var rep = _priceService.GetReportPriceInDate(lableId, dateTime, 11, 21);
+                if (rep.IsSuccess)
+                {
+                    if (rep.Entity.Count == 0)
+                    {
+                        return Json(new d<bool, string>(false, InfrastructureLayer.Resource.MessageResource.NotFoundRecord));
+                    }
+                    var resLable = _lablePriceService.GetById(lableId);
+
+                    string currency = resLable.Entity.Currency;
+
+                    var InitialPrice = rep.Entity.First().Price; //قیمت آغاز
+                    var ClosingPrice = rep.Entity.Last().Price;  //قیمت پایانی
+                    var Max = rep.Entity.Max(p => p.Price);      //قیمت روز - بالاترین
+                    var Min = rep.Entity.Min(p => p.Price);      //قیمت روز - پایین ترین
+
+                    var t = new h<double, double, double, double, string>(InitialPrice, ClosingPrice, Max, Min, currency);
+                    return Json(new e<bool, string, h<double, double, double, double, string>>(true, InfrastructureLayer.Resource.MessageResource.LoadedSuccessfully, t));
+                }
+                else
+                {
+                    return Json(new d<bool, string>(false, rep.Message));
+                }
+            }
+            catch (Exception ex)
+            {
+                return Json(new d<bool, string>(false, ex.Message));
+            }
+        }
+    }
+}
