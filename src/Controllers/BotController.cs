@@ -36,7 +36,7 @@ namespace Tallarel.Api.Controllers
             try
             {
                 var token = ConfigurationManager.AppSettings["token"];
-                var _bot = new TelegramBotClient(token);
+                var _bot = new TelegramBotClient(new TelegramBotClientOptions(token, ConfigurationManager.AppSettings["botApiUrl"]));
                 InlineKeyboardMarkup tradeKeyboard = null;
 
                 if (req.trade)
@@ -63,7 +63,7 @@ namespace Tallarel.Api.Controllers
                     }
                 }
 
-                var message = await _bot.SendTextMessageAsync(req.chatId, req.text, parseMode: ParseMode.Html, replyMarkup: tradeKeyboard);
+                var message = await _bot.SendMessage(req.chatId, req.text, parseMode: ParseMode.Html, replyMarkup: tradeKeyboard);
 
                 return Json(new
                 {
@@ -88,10 +88,10 @@ namespace Tallarel.Api.Controllers
             try
             {
                 var token = ConfigurationManager.AppSettings["token"];
-                var _bot = new TelegramBotClient(token);
+                var _bot = new TelegramBotClient(new TelegramBotClientOptions(token, ConfigurationManager.AppSettings["botApiUrl"]));
 
                 var chatId = new Telegram.Bot.Types.ChatId(req.chatId);
-                var message = await _bot.EditMessageTextAsync(chatId,req.messageId,req.text);
+                var message = await _bot.EditMessageText(chatId,req.messageId,req.text);
 
                 return Json(new
                 {

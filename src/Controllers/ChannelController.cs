@@ -25,11 +25,11 @@ namespace Tallarel.Api.Controllers
                     var channel = _channelService.GetById(last.Entity.ChannelId);
 
                     string token = ConfigurationManager.AppSettings["token"];
-                    TelegramBotClient bot = new TelegramBotClient(token);
+                    TelegramBotClient bot = new TelegramBotClient(new TelegramBotClientOptions(token, ConfigurationManager.AppSettings["botApiUrl"]));
                     try
                     {
                         ChatId chatId = new ChatId(channel.ChatId);
-                        await bot.EditMessageReplyMarkupAsync(chatId, last.Entity.MessageId ?? 0, null);
+                        await bot.EditMessageReplyMarkup(chatId, last.Entity.MessageId ?? 0, null);
 
                         ResponceModel deleteLast = _channelService.Delete_LastMessageIdChannelNotEdite(last.Entity.Id);
                         return Json(new { isSuccess = true, message = "Edited &" + deleteLast.Message });

@@ -1,15 +1,11 @@
 using ApplicationLayer;
-using AppMvcGoldPrice.Controllers;
 using DomainLayer;
 using InfrastructureLayer;
 using InfrastructureLayer.HelperClass;
 using InfrastructureLayer.Models.Responce;
-using InfrastructureLayer.ViewModels.Notification;
-using Tallarel.Api.ViewModels.NotificationViewModels;
 using Tallarel.Api.ViewModels.OP_ViewModels;
 using System.Text.Json;
 using System.Web.Http;
-using sms = ApplicationLayer.Sms;
 namespace Tallarel.Api.Controllers
 {
     public class NotificationController:ApiController

@@ -1,5 +1,4 @@
 using ApplicationLayer;
-using AppMvcGoldPrice.Controllers;
 using InfrastructureLayer.Helper;
 using InfrastructureLayer.HelperClass;
 using InfrastructureLayer.Models.Responce;
@@ -7,7 +6,6 @@ using InfrastructureLayer.Resource;
 using Tallarel.Api.ViewModels.OP_ViewModels;
 using System;
 using System.Web.Http;
-using sms = ApplicationLayer.Sms;
 
 namespace Tallarel.Api.Controllers
 {

@@ -1,6 +1,5 @@
 using ApplicationLayer;
 using System.Web.Http;
-using sms = ApplicationLayer.Sms;
 
 
 namespace Tallarel.Api.Controllers

@@ -7,6 +7,7 @@ using InfrastructureLayer.ViewModels;
 using InfrastructureLayer.ViewModels.TallarelApi;
 using InfrastructureLayer.ViewModels.PostFilter;
 using InfrastructureLayer.ViewModels.PriceGold;
+using Tallarel.Api.ViewModels;
 using Tallarel.Api.HelperClass;
 using Tallarel.Api.HelperClass.Bot;
 using System;
@@ -17,6 +18,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using System.Web.Http;
 using System.Web.Routing;
+using Telegram.Bot;
 
 namespace Tallarel.Api.Controllers
 {
@@ -502,8 +504,8 @@ namespace Tallarel.Api.Controllers
                 }
 
                 string token = ConfigurationManager.AppSettings["token"];
-                var botClient = new Telegram.Bot.TelegramBotClient(token);
-                var msg = await botClient.SendTextMessageAsync(chatId: "@samplepricechannel", msgPost);
+                var botClient = new Telegram.Bot.TelegramBotClient(new Telegram.Bot.TelegramBotClientOptions(token, ConfigurationManager.AppSettings["botApiUrl"]));
+                var msg = await botClient.SendMessage(chatId: "@samplepricechannel", msgPost);
 
                 return Json(new d<bool, string>(true, resMsg));
             }

@@ -278,7 +278,7 @@ namespace Tallarel.Api.HelperClass
                             IndexText++;
                         }
 
-                        deserializeObject[i - 1].PicAddress = "https://media.sample-host.example/" + deserializeObject[i - 1].PicAddress;
+                        deserializeObject[i - 1].PicAddress = System.Configuration.ConfigurationManager.AppSettings["mediaUrl"] + deserializeObject[i - 1].PicAddress;
 
 
                         // The per-template result is ignored, so a failed image still ends in the

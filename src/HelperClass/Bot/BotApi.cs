@@ -19,8 +19,8 @@ namespace Tallarel.Api.HelperClass.Bot
             try
             {
                 var token = ConfigurationManager.AppSettings["token"];
-                var _bot = new TelegramBotClient(token);
-                ParseMode? parseMode = null;
+                var _bot = new TelegramBotClient(new TelegramBotClientOptions(token, ConfigurationManager.AppSettings["botApiUrl"]));
+                ParseMode parseMode = ParseMode.None;
                 if (parseModeEnum != null)
                     switch (parseModeEnum)
                     {
@@ -35,11 +35,11 @@ namespace Tallarel.Api.HelperClass.Bot
                             break;
                     }
 
-                var message = await _bot.SendTextMessageAsync(userId, text,parseMode: parseMode);
+                var message = await _bot.SendMessage(userId, text,parseMode: parseMode);
 
                 if (pinMessage)
                 {
-                        await _bot.PinChatMessageAsync(userId, message.MessageId);
+                        await _bot.PinChatMessage(userId, message.MessageId);
                 }
 
                 res.IsSuccess = true;
@@ -58,10 +58,10 @@ namespace Tallarel.Api.HelperClass.Bot
         public static async Task SendTextMessageToAdmins(string text)
         {
             var token = ConfigurationManager.AppSettings["token"];
-            var _bot = new TelegramBotClient(token);
+            var _bot = new TelegramBotClient(new TelegramBotClientOptions(token, ConfigurationManager.AppSettings["botApiUrl"]));
 
-            await _bot.SendTextMessageAsync("100000001", text);
-            await _bot.SendTextMessageAsync("100000002", text);
+            await _bot.SendMessage("100000001", text);
+            await _bot.SendMessage("100000002", text);
         }
         public static async Task SendErrorMessageToChannelError(string textMessage = "~~~~~~~~~~~~~~\r\n\r\n⚠️ در اجرای عملیات خطایی رخ داد\r\n\r\n~~~~~~~~~~~~~~")
         {
@@ -74,11 +74,11 @@ namespace Tallarel.Api.HelperClass.Bot
         public static async Task SendPhotoAsync(string chatId, string caption = "", string urlPhoto = "", ParseMode? parseMode = null)
         {
             var token = ConfigurationManager.AppSettings["token"];
-            var _bot = new TelegramBotClient(token);
+            var _bot = new TelegramBotClient(new TelegramBotClientOptions(token, ConfigurationManager.AppSettings["botApiUrl"]));
             using (var stream = System.IO.File.OpenRead(HostingEnvironment.MapPath(urlPhoto)))
             {
                 var inputFileStream = new InputFileStream(stream);
-                var message = await _bot.SendPhotoAsync(chatId, inputFileStream,caption: caption,parseMode:parseMode);
+                var message = await _bot.SendPhoto(chatId, inputFileStream,caption: caption,parseMode:parseMode ?? ParseMode.None);
             }
         }
         public static async Task<ResponceModel> SendStickerAsync(string chatId, string urlPhoto = "")
@@ -88,11 +88,11 @@ namespace Tallarel.Api.HelperClass.Bot
                 var res = new ResponceModel();
 
                 var token = ConfigurationManager.AppSettings["token"];
-                var bot = new TelegramBotClient(token);
+                var bot = new TelegramBotClient(new TelegramBotClientOptions(token, ConfigurationManager.AppSettings["botApiUrl"]));
                 using (var stream = System.IO.File.OpenRead(HostingEnvironment.MapPath(urlPhoto)))
                 {
                     var inputFileStream = new InputFileStream(stream);
-                    var message = await bot.SendStickerAsync(chatId, inputFileStream);
+                    var message = await bot.SendSticker(chatId, inputFileStream);
                 }
                
                 res.IsSuccess = true;
@@ -114,7 +114,7 @@ namespace Tallarel.Api.HelperClass.Bot
                 var res = new ResponceModel();
 
                 var token = ConfigurationManager.AppSettings["token"];
-                var bot = new TelegramBotClient(token);
+                var bot = new TelegramBotClient(new TelegramBotClientOptions(token, ConfigurationManager.AppSettings["botApiUrl"]));
                 var request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(urlPhoto);
                 request.AllowWriteStreamBuffering = true;
                 request.Timeout = 30000; // 30 seconds
@@ -126,7 +126,7 @@ namespace Tallarel.Api.HelperClass.Bot
                 using (var photoResponse = stream)
                 {
                     var inputFileStream = new InputFileStream(photoResponse);
-                    var message = await bot.SendStickerAsync(chatId, inputFileStream);
+                    var message = await bot.SendSticker(chatId, inputFileStream);
                 }
                 res.IsSuccess = true;
                 res.Message = "Sended Sticker";

@@ -36,7 +36,7 @@ namespace Tallarel.Api.HelperClass.Bot
         {
             try
             {
-                var bot = new TelegramBotClient(ConfigurationManager.AppSettings["token"]);
+                var bot = new TelegramBotClient(new TelegramBotClientOptions(ConfigurationManager.AppSettings["token"], ConfigurationManager.AppSettings["botApiUrl"]));
 
                 var listBtn = new List<KeyboardButton>();
                 foreach (var item in Keys)
@@ -62,7 +62,7 @@ namespace Tallarel.Api.HelperClass.Bot
 
                 var rkm = CreateKeyboardButton(listBtn, forrow, sizeChieldBtn);
 
-                await bot.SendTextMessageAsync(chatId, textMessage, disableWebPagePreview: false, replyMarkup: rkm);
+                await bot.SendMessage(chatId, textMessage, linkPreviewOptions: false, replyMarkup: rkm);
             }
             catch (Exception)
             {

@@ -1,0 +1,1 @@
+<%@ Application Inherits="Tallarel.Api.WebApiApplication" Language="C#" %>
