@@ -27,7 +27,7 @@ start_db() {
         su postgres -c "psql -qc \"CREATE ROLE tallarel LOGIN PASSWORD 'tallarel'\""
     su postgres -c "psql -qtAc \"SELECT 1 FROM pg_database WHERE datname = 'tallarel'\"" | grep -q 1 ||
         su postgres -c "psql -qc 'CREATE DATABASE tallarel OWNER tallarel'"
-    PGPASSWORD=tallarel psql -q -h 127.0.0.1 -U tallarel -d tallarel -v ON_ERROR_STOP=1 -f "$ROOT/db/schema.sql" >/dev/null
+    PGPASSWORD=tallarel PGOPTIONS="-c client_min_messages=warning" psql -q -h 127.0.0.1 -U tallarel -d tallarel -v ON_ERROR_STOP=1 -f "$ROOT/db/schema.sql" >/dev/null
 }
 
 wait_for() {

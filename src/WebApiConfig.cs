@@ -8,6 +8,7 @@ namespace Tallarel.Api
         {
             // Web API configuration and services
             config.MapHttpAttributeRoutes();
+            config.Filters.Add(new Filters.NotImplementedFilterAttribute());
 
             config.Routes.MapHttpRoute(
                 name: "DefaultApi",

@@ -96,7 +96,7 @@ namespace Tallarel.Api.Controllers
                     //اگر تالا و نسبت طلا یکی از لیبل هارو داشت بقیه لیبل هارو رو محاسبه کن
                     if (req.lableId == 23 || req.lableId == 1)
                     {
-                        var re_Calc_Mesghal_Gram = CalcGold.Calc_TalaJahani_Async();
+                        var re_Calc_Mesghal_Gram = await CalcGold.Calc_TalaJahani_Async();
                     }
 
                     return Json(new d<bool, string>(true, "اطلاعات با موفقیت ثبت گردید."));
@@ -475,7 +475,7 @@ namespace Tallarel.Api.Controllers
                     //بررسی اینکه قیمت جدید قبلا درج شده یا خیر!
                     ReportLablePriceService reportService = new ReportLablePriceService();
                     var lastPrice = reportService.GetReportLablePriceByLableId(item.lableId);
-                    if (lastPrice!=null)
+                    if (lastPrice.IsSuccess)
                     {
                         if (lastPrice.Entity.NewPrice != item.price)
                         {

@@ -157,9 +157,7 @@ namespace Tallarel.Api.HelperClass
                     var jahani = (found_dollar.Entity.NewPrice * found_ons.Entity.NewPrice) / 9.57;
                     jahani = PriceHelper.RoundTooman(jahani, 1000);
 
-                    // The task is not awaited, so success is reported before the insert finishes,
-                    // and a failed insert is not caught here.
-                    var insert = _priceService.InsertAsync(57, jahani.ToString(), receivedDataFrom: "ClientBot calc");
+                    var insert = await _priceService.InsertAsync(57, jahani.ToString(), receivedDataFrom: "ClientBot calc");
 
                     return new ResponceModel { IsSuccess = true, Message = "طلای جهانی محاسبه شد." };
 
