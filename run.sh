@@ -6,7 +6,7 @@
 set -euo pipefail
 ROOT=$(cd "$(dirname "$0")" && pwd)
 RUN=$ROOT/.run
-PACKAGES="mono-complete mono-fastcgi-server4 nginx-light libgdiplus postgresql python3"
+PACKAGES="mono-complete mono-fastcgi-server4 nginx-light libgdiplus fonts-farsiweb postgresql python3"
 
 install() {
     local missing=""

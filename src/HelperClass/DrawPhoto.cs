@@ -106,7 +106,9 @@ namespace Tallarel.Api.HelperClass
                     foreach (DrowTextInPhotoViewModel location in req.Locations)
                     {
                         // فونت و سایز فونت
-                        var fontFamily = new FontFamily(location.FontFamily, fontFamilyDir);
+                        // libgdiplus under Mono draws nothing with a private collection's family,
+                        // so the installed family of the same name (fonts-farsiweb) is used.
+                        var fontFamily = new FontFamily(location.FontFamily);
                         Font font = new Font(fontFamily, (float)location.FontSize);
 
                         PointF locatin = new PointF(x: (float)location.X, y: (float)location.Y);
