@@ -27,9 +27,9 @@ namespace ApplicationLayer
                     return new ResponceEntityModel<LastMessageIdChannelNotEdite> { IsSuccess = last != null, Message = last != null ? MessageResource.LoadedSuccessfully : MessageResource.NotFoundRecord, Entity = last };
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                return new ResponceEntityModel<LastMessageIdChannelNotEdite> { IsSuccess = false, Message = e.Message };
+                return new ResponceEntityModel<LastMessageIdChannelNotEdite> { IsSuccess = false, Message = ErrorMessageResource.Catch };
             }
         }
 
@@ -43,9 +43,9 @@ namespace ApplicationLayer
                     return new ResponceModel { IsSuccess = deleted, Message = deleted ? "Deleted" : MessageResource.NotFoundRecord };
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                return new ResponceModel { IsSuccess = false, Message = e.Message };
+                return new ResponceModel { IsSuccess = false, Message = ErrorMessageResource.Catch };
             }
         }
     }

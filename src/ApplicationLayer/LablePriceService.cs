@@ -20,9 +20,9 @@ namespace ApplicationLayer
                     return new ResponceEntityModel<LablePrice> { IsSuccess = lable != null, Message = lable != null ? MessageResource.LoadedSuccessfully : MessageResource.NotFoundRecord, Entity = lable };
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                return new ResponceEntityModel<LablePrice> { IsSuccess = false, Message = e.Message };
+                return new ResponceEntityModel<LablePrice> { IsSuccess = false, Message = ErrorMessageResource.Catch };
             }
         }
 
@@ -36,9 +36,9 @@ namespace ApplicationLayer
                     return new ResponceEntityModel<List<LablePrice>> { IsSuccess = true, Message = MessageResource.LoadedSuccessfully, Entity = lables };
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                return new ResponceEntityModel<List<LablePrice>> { IsSuccess = false, Message = e.Message };
+                return new ResponceEntityModel<List<LablePrice>> { IsSuccess = false, Message = ErrorMessageResource.Catch };
             }
         }
     }

@@ -22,9 +22,9 @@ namespace ApplicationLayer
                     return new ResponceEntityModel<List<PostFilter>> { IsSuccess = filters.Count > 0, Message = filters.Count > 0 ? MessageResource.LoadedSuccessfully : MessageResource.NotFoundRecord, Entity = filters };
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                return new ResponceEntityModel<List<PostFilter>> { IsSuccess = false, Message = e.Message, Entity = new List<PostFilter>() };
+                return new ResponceEntityModel<List<PostFilter>> { IsSuccess = false, Message = ErrorMessageResource.Catch, Entity = new List<PostFilter>() };
             }
         }
 
@@ -48,9 +48,9 @@ namespace ApplicationLayer
                     return new ResponceEntityModel<Dictionary<int, string>> { IsSuccess = found.Count > 0, Message = found.Count > 0 ? MessageResource.LoadedSuccessfully : "هیچ قیمتی با این فیلتر در پیام یافت نشد.", Entity = found };
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                return new ResponceEntityModel<Dictionary<int, string>> { IsSuccess = false, Message = e.Message };
+                return new ResponceEntityModel<Dictionary<int, string>> { IsSuccess = false, Message = ErrorMessageResource.Catch };
             }
         }
     }

@@ -40,9 +40,9 @@ namespace ApplicationLayer
                     return new ResponceModel { IsSuccess = true, Message = "قیمت با موفقیت ثبت شد." };
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                return new ResponceModel { IsSuccess = false, Message = e.Message };
+                return new ResponceModel { IsSuccess = false, Message = ErrorMessageResource.Catch };
             }
         }
 
@@ -58,9 +58,9 @@ namespace ApplicationLayer
                     return new ResponceEntityModel<List<Prices>> { IsSuccess = true, Message = MessageResource.LoadedSuccessfully, Entity = rows };
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                return new ResponceEntityModel<List<Prices>> { IsSuccess = false, Message = e.Message };
+                return new ResponceEntityModel<List<Prices>> { IsSuccess = false, Message = ErrorMessageResource.Catch };
             }
         }
 
@@ -89,9 +89,9 @@ namespace ApplicationLayer
                     return new ResponceModel { IsSuccess = true, Message = $"{perDate}: {extraIds.Length} قیمت تکراری حذف شد." };
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                return new ResponceModel { IsSuccess = false, Message = e.Message };
+                return new ResponceModel { IsSuccess = false, Message = ErrorMessageResource.Catch };
             }
         }
     }

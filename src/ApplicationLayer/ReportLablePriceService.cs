@@ -55,9 +55,9 @@ namespace ApplicationLayer
                     return new ResponceEntityModel<ReportLablePrice> { IsSuccess = true, Message = MessageResource.LoadedSuccessfully, Entity = report };
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                return new ResponceEntityModel<ReportLablePrice> { IsSuccess = false, Message = e.Message };
+                return new ResponceEntityModel<ReportLablePrice> { IsSuccess = false, Message = ErrorMessageResource.Catch };
             }
         }
 

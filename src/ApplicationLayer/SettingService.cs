@@ -1,6 +1,7 @@
 using Dapper;
 using InfrastructureLayer.Models.Responce;
 using InfrastructureLayer.Resource;
+using System;
 
 namespace ApplicationLayer
 {
@@ -17,10 +18,17 @@ namespace ApplicationLayer
 
         public ResponceModel SetValueForItem(string name, string value)
         {
-            using (var db = Db.Open())
+            try
             {
-                bool updated = db.Execute("UPDATE setting SET value = @value WHERE name = @name", new { name, value }) > 0;
-                return new ResponceModel { IsSuccess = updated, Message = updated ? "تغییرات با موفقیت انجام شد." : MessageResource.NotFoundRecord };
+                using (var db = Db.Open())
+                {
+                    bool updated = db.Execute("UPDATE setting SET value = @value WHERE name = @name", new { name, value }) > 0;
+                    return new ResponceModel { IsSuccess = updated, Message = updated ? "تغییرات با موفقیت انجام شد." : MessageResource.NotFoundRecord };
+                }
+            }
+            catch (Exception)
+            {
+                return new ResponceModel { IsSuccess = false, Message = ErrorMessageResource.Catch };
             }
         }
     }

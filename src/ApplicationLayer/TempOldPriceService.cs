@@ -1,6 +1,7 @@
 using Dapper;
 using DomainLayer;
 using InfrastructureLayer.Models.Responce;
+using InfrastructureLayer.Resource;
 using System;
 
 namespace ApplicationLayer
@@ -19,9 +20,9 @@ namespace ApplicationLayer
                     return new ResponceEntityModel<string> { IsSuccess = true, Message = "", Entity = direction };
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                return new ResponceEntityModel<string> { IsSuccess = false, Message = e.Message, Entity = "equal" };
+                return new ResponceEntityModel<string> { IsSuccess = false, Message = ErrorMessageResource.Catch, Entity = "equal" };
             }
         }
 
@@ -36,9 +37,9 @@ namespace ApplicationLayer
                     return new ResponceModel { IsSuccess = true, Message = "" };
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                return new ResponceModel { IsSuccess = false, Message = e.Message };
+                return new ResponceModel { IsSuccess = false, Message = ErrorMessageResource.Catch };
             }
         }
     }

@@ -20,18 +20,25 @@ namespace ApplicationLayer.SroreService
                     return new ResponceModel { IsSuccess = true, Message = "" };
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                return new ResponceModel { IsSuccess = false, Message = e.Message };
+                return new ResponceModel { IsSuccess = false, Message = ErrorMessageResource.Catch };
             }
         }
 
         public ResponceEntityModel<StoreApi> GetInfoStoreApiById(int id)
         {
-            using (var db = Db.Open())
+            try
             {
-                var storeApi = db.QueryFirstOrDefault<StoreApi>("SELECT * FROM storeapi WHERE id = @id", new { id });
-                return new ResponceEntityModel<StoreApi> { IsSuccess = storeApi != null, Message = storeApi != null ? "" : MessageResource.NotFoundRecord, Entity = storeApi };
+                using (var db = Db.Open())
+                {
+                    var storeApi = db.QueryFirstOrDefault<StoreApi>("SELECT * FROM storeapi WHERE id = @id", new { id });
+                    return new ResponceEntityModel<StoreApi> { IsSuccess = storeApi != null, Message = storeApi != null ? "" : MessageResource.NotFoundRecord, Entity = storeApi };
+                }
+            }
+            catch (Exception)
+            {
+                return new ResponceEntityModel<StoreApi> { IsSuccess = false, Message = ErrorMessageResource.Catch };
             }
         }
 
@@ -45,9 +52,9 @@ namespace ApplicationLayer.SroreService
                     return new ResponceModel { IsSuccess = updated, Message = updated ? "" : MessageResource.NotFoundRecord };
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                return new ResponceModel { IsSuccess = false, Message = e.Message };
+                return new ResponceModel { IsSuccess = false, Message = ErrorMessageResource.Catch };
             }
         }
 
@@ -74,9 +81,9 @@ namespace ApplicationLayer.SroreService
                     return new ResponceModel { IsSuccess = true, Message = $"درخواست شماره {count} از {ip} ثبت شد." };
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                return new ResponceModel { IsSuccess = false, Message = e.Message };
+                return new ResponceModel { IsSuccess = false, Message = ErrorMessageResource.Catch };
             }
         }
     }

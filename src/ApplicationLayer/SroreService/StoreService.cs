@@ -28,9 +28,9 @@ namespace ApplicationLayer.SroreService
                     return new ResponceModel { IsSuccess = updated, Message = updated ? "" : MessageResource.NotFoundRecord };
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                return new ResponceModel { IsSuccess = false, Message = e.Message };
+                return new ResponceModel { IsSuccess = false, Message = ErrorMessageResource.Catch };
             }
         }
     }
