@@ -76,7 +76,8 @@ namespace Tallarel.Api.Tests
             Assert.Equal("up", (string)up["direction"]);
 
             InsertPrice(1, first);
-            Assert.Equal(("-50", "down"), ((string)Report("ounce")["diff"], (string)Report("ounce")["direction"]));
+            var down = Report("ounce");
+            Assert.Equal(("-50", "down"), ((string)down["diff"], (string)down["direction"]));
             InsertPrice(1, first);
             Assert.Equal("equal", (string)Report("ounce")["direction"]);
         }
@@ -170,8 +171,9 @@ namespace Tallarel.Api.Tests
             Assert.Equal(new[] { "ounce:down", "dollar:equal" }, entity.Select(p => $"{p["slug"]}:{p["direction"]}"));
         }
 
-        private static string Today => new System.Globalization.PersianCalendar() is var pc
-            ? $"{pc.GetYear(DateTime.Now)}/{pc.GetMonth(DateTime.Now)}/{pc.GetDayOfMonth(DateTime.Now)}" : null;
+        private static readonly System.Globalization.PersianCalendar persian = new System.Globalization.PersianCalendar();
+
+        private static string Today => $"{persian.GetYear(DateTime.Now)}/{persian.GetMonth(DateTime.Now)}/{persian.GetDayOfMonth(DateTime.Now)}";
 
         [Fact]
         public void RepeatedPricesOfADayAreCountedAndRemovedOnlyWhenSure()
@@ -193,9 +195,7 @@ namespace Tallarel.Api.Tests
             int price = NewNumber();
             InsertPrice(60, price);
             InsertPrice(60, price);
-            var pc = new System.Globalization.PersianCalendar();
-
-            Assert.Equal("ok", (string)Post($"v1/m/RemoveExPInYear/?lableId=60&Year={pc.GetYear(DateTime.Now)}&AreYouSureForDelete=true")["message"]);
+            Assert.Equal("ok", (string)Post($"v1/m/RemoveExPInYear/?lableId=60&Year={persian.GetYear(DateTime.Now)}&AreYouSureForDelete=true")["message"]);
             Assert.StartsWith($"{Today}: 0 ", (string)Post($"v1/m/RemoveExP/?lableId=60&perDate={Today}")["message"]);
         }
 
