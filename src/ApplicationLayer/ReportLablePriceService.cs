@@ -74,7 +74,8 @@ namespace ApplicationLayer
             {
                 return new ResponceEntityModel<List<ReportLablePrice>> { IsSuccess = false, Message = lables.Message };
             }
-            return GetReports(lables.Entity.Select(l => l.Id), lableId => null);
+            int? defaultSourceId = PriceSourceService.GetDefaultPriceSource()?.ID;
+            return GetReports(lables.Entity.Select(l => l.Id), lableId => defaultSourceId);
         }
 
         // The report of each of these labels, from the price source the store's label settings name.
