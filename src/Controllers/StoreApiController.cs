@@ -147,7 +147,7 @@ namespace Tallarel.Api.Controllers
                                     {
                                         LableName = obj.CustomName;
                                         sale = sale + (double)obj.PriceChangesSale;
-                                        buy = sale + (double)obj.PriceChangesBuy;
+                                        buy = buy + (double)obj.PriceChangesBuy;
                                     }
 
 

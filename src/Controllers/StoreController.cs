@@ -47,7 +47,7 @@ namespace Tallarel.Api.Controllers
                     if (StoreLablePrices != null)
                     {
                         stSale = stSale + (double)StoreLablePrices.PriceChangesSale;
-                        stBuy = stSale + (double)StoreLablePrices.PriceChangesBuy;
+                        stBuy = stBuy + (double)StoreLablePrices.PriceChangesBuy;
                     }
 
                     return Json(new { success = true, Message = "عملیات با موفقیت انجام شد.", entity = new LastPriceStore { Sale = stSale,Buy = stBuy } });
@@ -99,7 +99,7 @@ namespace Tallarel.Api.Controllers
                     if (StoreLablePrices != null)
                     {
                         stSale = stSale + (double)StoreLablePrices.PriceChangesSale;
-                        stBuy = stSale + (double)StoreLablePrices.PriceChangesBuy;
+                        stBuy = stBuy + (double)StoreLablePrices.PriceChangesBuy;
                     }
 
                     return Json(new { success = true, Message = "عملیات با موفقیت انجام شد.", entity = new LastPriceStore { Sale = stSale, Buy = stBuy } });

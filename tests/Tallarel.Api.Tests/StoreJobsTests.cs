@@ -43,8 +43,8 @@ namespace Tallarel.Api.Tests
             InsertPrice(23, price);
 
             var entity = Post($"v1/store/GetLastPriceStore/{channel}/23")["entity"];
-            // The buy price is taken from the sale price, store change included.
-            Assert.Equal((price + 1000.0, price + 700.0), ((double)entity["Sale"], (double)entity["Buy"]));
+            // Each price gets only its own change.
+            Assert.Equal((price + 1000.0, price - 300.0), ((double)entity["Sale"], (double)entity["Buy"]));
             Assert.False((bool)Post("v1/store/GetLastPriceStore/0/23")["success"]);
         }
 
@@ -57,7 +57,7 @@ namespace Tallarel.Api.Tests
 
             Assert.True((bool)Post("v1/store/UpdateHobab", new { storeId = store, lableId = 23, priceChangesSale = 200.0, priceChangesBuy = -100.0 })["success"]);
             var entity = Post($"v1/store/GetLastPriceStoreByStoreId/{store}/23")["entity"];
-            Assert.Equal((price + 200.0, price + 100.0), ((double)entity["Sale"], (double)entity["Buy"]));
+            Assert.Equal((price + 200.0, price - 100.0), ((double)entity["Sale"], (double)entity["Buy"]));
             Assert.Equal("رکوردی یافت نشد.", (string)Post("v1/store/UpdateHobab", new { storeId = store, lableId = 1 })["Message"]);
         }
 
@@ -86,7 +86,7 @@ namespace Tallarel.Api.Tests
             InsertPrice(23, price);
 
             var prices = Post("store/prices/", apiKey: token)["entity"].AsArray();
-            Assert.Equal(("دلار مغازه", (price + 1000).ToString(), (price + 700).ToString()),
+            Assert.Equal(("دلار مغازه", (price + 1000).ToString(), (price - 300).ToString()),
                 ((string)prices.Single()["fa_slug"], (string)prices.Single()["price"], (string)prices.Single()["buyprice"]));
             Assert.Equal(1, (int)Sql("SELECT count FROM storeapilog WHERE storeapiid = $1 AND ip = '127.0.0.1'", id));
 
