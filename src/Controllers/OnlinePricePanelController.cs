@@ -50,13 +50,13 @@ namespace Tallarel.Api.Controllers
 
 
         [HttpPost()]
-        [Route("v1/ops/Login/{UserName}/{Password}")]
-        public IHttpActionResult Login(string UserName, string Password)
+        [Route("v1/ops/Login/")]
+        public IHttpActionResult Login(OP_LoginViewModel viewModel)
         {
             try
             {
                 OPS_Service OPS_Service = new OPS_Service();
-                ResponceModel responceModel = OPS_Service.Login(UserName, Password);
+                ResponceModel responceModel = OPS_Service.Login(viewModel.UserName, viewModel.Password);
                 return Json(new { success = responceModel.IsSuccess, Message = responceModel.Message });
 
             }

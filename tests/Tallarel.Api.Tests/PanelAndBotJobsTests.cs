@@ -41,14 +41,14 @@ namespace Tallarel.Api.Tests
         {
             string user = "u" + NewNumber();
             Post("v1/ops/Register/", new { UserName = user, Password = "p", Phone = "09121234567" });
-            Assert.Equal("حساب کاربری شما هنوز تایید نشده است.", (string)Post($"v1/ops/Login/{user}/p")["Message"]);
+            Assert.Equal("حساب کاربری شما هنوز تایید نشده است.", (string)Post("v1/ops/Login/", new { UserName = user, Password = "p" })["Message"]);
 
             Sql("UPDATE user_op SET validated = true, validuntildate = now() - interval '1 day' WHERE username = $1", user);
-            Assert.Equal("اعتبار حساب کاربری شما به پایان رسیده است.", (string)Post($"v1/ops/Login/{user}/p")["Message"]);
+            Assert.Equal("اعتبار حساب کاربری شما به پایان رسیده است.", (string)Post("v1/ops/Login/", new { UserName = user, Password = "p" })["Message"]);
 
             Sql("UPDATE user_op SET validuntildate = now() + interval '1 day' WHERE username = $1", user);
-            Assert.False((bool)Post($"v1/ops/Login/{user}/wrong")["success"]);
-            Assert.True((bool)Post($"v1/ops/Login/{user}/p")["success"]);
+            Assert.False((bool)Post("v1/ops/Login/", new { UserName = user, Password = "wrong" })["success"]);
+            Assert.True((bool)Post("v1/ops/Login/", new { UserName = user, Password = "p" })["success"]);
         }
 
         [Fact]
