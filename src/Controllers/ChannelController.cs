@@ -45,7 +45,7 @@ namespace Tallarel.Api.Controllers
             }
             catch (Exception e)
             {
-                return Json(new { isSuccess = true, message = "Catch:" + e.Message });
+                return Json(new { isSuccess = false, message = "Catch:" + e.Message });
             }
         }
     }

@@ -591,7 +591,7 @@ namespace Tallarel.Api.Controllers
             }
             catch (Exception ex)
             {
-                return Json(new d<bool, string>(true, "در روند اجرای برنامه خطایی رخ داد."));
+                return Json(new d<bool, string>(false, "در روند اجرای برنامه خطایی رخ داد."));
             }
         }
 
@@ -652,7 +652,7 @@ namespace Tallarel.Api.Controllers
             }
             catch (Exception ex)
             {
-                return Json(new d<bool, string>(true, "در روند اجرای برنامه خطایی رخ داد."));
+                return Json(new d<bool, string>(false, "در روند اجرای برنامه خطایی رخ داد."));
             }
         }
 
@@ -701,7 +701,7 @@ namespace Tallarel.Api.Controllers
             }
             catch (Exception ex)
             {
-                return Json(new d<bool, string>(true, "در روند اجرای برنامه خطایی رخ داد."));
+                return Json(new d<bool, string>(false, "در روند اجرای برنامه خطایی رخ داد."));
             }
         }
 
@@ -756,7 +756,7 @@ namespace Tallarel.Api.Controllers
             }
             catch (Exception ex)
             {
-                return Json(new d<bool, string>(true, "در روند اجرای برنامه خطایی رخ داد."));
+                return Json(new d<bool, string>(false, "در روند اجرای برنامه خطایی رخ داد."));
             }
         }
 

@@ -169,6 +169,7 @@ namespace Tallarel.Api.Tests
 
             var entity = Post("v1/m/listPriceGoldChannel/", new { LableIds = new[] { 1, 23 }, Token = token })["entity"].AsArray();
             Assert.Equal(new[] { "ounce:down", "dollar:equal" }, entity.Select(p => $"{p["slug"]}:{p["direction"]}"));
+            Assert.False((bool)Post("v1/m/listPriceGoldChannel/", new { Token = token })["success"]);
         }
 
         private static readonly System.Globalization.PersianCalendar persian = new System.Globalization.PersianCalendar();
