@@ -105,7 +105,7 @@ namespace Tallarel.Api.HelperClass
             list.Add(70, finalViewModel.Sekeh_nim_QeireBanki);
 
             //قیمت سکه ضرب بانک مرکزی ربع
-            finalViewModel.Sekeh_rob_QeireBanki = PriceHelper.RoundTooman((((((abShodeh / 4.6083) / 705) * 900) * 2.32)), 1000);
+            finalViewModel.Sekeh_rob_QeireBanki = PriceHelper.RoundTooman((((((abShodeh / 4.6083) / 705) * 900) * 2.033)), 1000);
             list.Add(71, finalViewModel.Sekeh_rob_QeireBanki);
 
             // The message is built from the insert results but is never returned.

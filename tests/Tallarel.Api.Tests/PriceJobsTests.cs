@@ -27,7 +27,7 @@ namespace Tallarel.Api.Tests
                 ("Gram_24", 6155000), ("Gram_20", 5128000), ("Gram_21", 5387000), ("Geram_Shemsh_995", 6125000),
                 ("ArzesheTalaeeSekeh", 44988000), ("Sek_Tamam", 44988000), ("TavizMotefaregheh", 4548000),
                 ("KharidMotefaregheh", 4525000), ("Sekeh_Tamam_QeireBanki", 45055000), ("Sekeh_nim_QeireBanki", 22527000),
-                ("Sekeh_rob_QeireBanki", 12854000),
+                ("Sekeh_rob_QeireBanki", 11264000),
             };
             foreach (var (slug, price) in expected)
                 Assert.Equal(price, double.Parse((string)Report(slug)["price"]));
