@@ -38,6 +38,10 @@ namespace Tallarel.Api.HelperClass
             // خروجی متد
             ResponceModel result = new ResponceModel();
 
+            // تصویر پس زمینه و تصویر هدر
+            Bitmap bitmap = null;
+            Bitmap headerPhoto = null;
+
             try
             {
 
@@ -50,24 +54,26 @@ namespace Tallarel.Api.HelperClass
 
 
                 // ما تصویر پس زمینه را از ادرسی که گرفتیم تنظیم میکنیم
-                Bitmap bitmap = (Bitmap)Image.FromStream(GetStreamUrlPhoto(req.PicAddress));
-                bitmap.SetResolution(72, 72);
-                // Every background is forced to 1080x1511, so the text coordinates in the request
-                // refer to that size.
-                bitmap = new Bitmap(bitmap, new Size { Height = 1511, Width = 1080 });
-
-
-                // تصویر هدر
-                Bitmap headerPhoto = null;
+                using (Stream stream = GetStreamUrlPhoto(req.PicAddress))
+                using (Bitmap downloaded = (Bitmap)Image.FromStream(stream))
+                {
+                    downloaded.SetResolution(72, 72);
+                    // Every background is forced to 1080x1511, so the text coordinates in the request
+                    // refer to that size.
+                    bitmap = new Bitmap(downloaded, new Size { Height = 1511, Width = 1080 });
+                }
 
 
                 if (!string.IsNullOrEmpty(req.PicHeaderAddress))
                 {
-                    headerPhoto = (Bitmap)Image.FromStream(GetStreamUrlPhoto(req.PicHeaderAddress));
-                    headerPhoto.SetResolution(72, 72);
-                    // Header width and height come from the request. X_PicHeader is not used,
-                    // because the header is always centred horizontally.
-                    headerPhoto = new Bitmap(headerPhoto, new Size { Width = req.Width_PicHeader, Height = req.Height_PicHeader });
+                    using (Stream stream = GetStreamUrlPhoto(req.PicHeaderAddress))
+                    using (Bitmap downloaded = (Bitmap)Image.FromStream(stream))
+                    {
+                        downloaded.SetResolution(72, 72);
+                        // Header width and height come from the request. X_PicHeader is not used,
+                        // because the header is always centred horizontally.
+                        headerPhoto = new Bitmap(downloaded, new Size { Width = req.Width_PicHeader, Height = req.Height_PicHeader });
+                    }
                 }
 
                 using (Graphics g = Graphics.FromImage(bitmap)) // تصویر پس زمینه 
@@ -133,7 +139,14 @@ namespace Tallarel.Api.HelperClass
 
 
                         SizeF stringSize = g.MeasureString(location.Text, font, locatin, stringFormat);
+
+                        font.Dispose();
+                        fontFamily.Dispose();
+                        path.Dispose();
+                        stringFormat.Dispose();
+                        brush.Dispose();
                     }
+                    fontFamilyDir.Dispose();
 
 
                 }
@@ -183,6 +196,11 @@ namespace Tallarel.Api.HelperClass
 
                 result.Message = ex.Message;
                 return result;
+            }
+            finally
+            {
+                bitmap?.Dispose();
+                headerPhoto?.Dispose();
             }
         }
 
@@ -283,9 +301,12 @@ namespace Tallarel.Api.HelperClass
                         deserializeObject[i - 1].PicAddress = System.Configuration.ConfigurationManager.AppSettings["mediaUrl"] + deserializeObject[i - 1].PicAddress;
 
 
-                        // The per-template result is ignored, so a failed image still ends in the
-                        // success message.
-                        DrowTextToPhotoUrl(deserializeObject[i - 1], "/Content/Calendar/Export/", "Calendar_" + i);
+                        // The first template that fails ends the run with its failure.
+                        ResponceModel resDrow = DrowTextToPhotoUrl(deserializeObject[i - 1], "/Content/Calendar/Export/", "Calendar_" + i);
+                        if (!resDrow.IsSuccess)
+                        {
+                            return resDrow;
+                        }
 
                     }
                     return new ResponceModel { IsSuccess = true, Message = "استیکرهای تقویم آپدیت شدند." };
