@@ -39,7 +39,7 @@ namespace Tallarel.Api.Controllers
                 int intValue = int.Parse(strvalue);
                 intValue = intValue + num;
                 ResponceModel responceModel = settingService.SetValueForItem("ops_OnlineUser", intValue.ToString());
-                return Json(new { success = true, Message = "" });
+                return Json(new { success = responceModel.IsSuccess, Message = responceModel.Message });
 
             }
             catch (Exception e)
