@@ -142,7 +142,7 @@ namespace Tallarel.Api.Controllers
                     //پیام کسی که به کانال فورد کرده است یا پیام کانال
                     string msgPostByFwOrSelf = "پیام کانال :\r\n~~~~~~~~~~~~\r\n{0}\r\n~~~~~~~~~~~~\r\n<code>📌Matched By {1} Filter</code>\r\n<code>📖Results:</code>\r\n{2}\r\n⏰ReceiveReq: {3}\r\n⏰PostDteTime: {4}\r\n~~~~~~~~~~~~\r\n{5}";
 
-                    if (!string.IsNullOrEmpty(reqChannelMessage.Time))
+                    if (string.IsNullOrEmpty(reqChannelMessage.Time))
                     {
                         reqChannelMessage.Time = $"{InfrastructureLayer.HelperClass.ConvertCalendar.MiladiToShamsi(DateTime.Now)} - {DateTime.Now.Hour}:{DateTime.Now.Minute}:{DateTime.Now.Second}";
                     }
@@ -307,7 +307,7 @@ namespace Tallarel.Api.Controllers
                     //پیام کسی که به کانال فورد کرده است یا پیام کانال
                     string msgPostByFwOrSelf = "پیام کانال :\r\n~~~~~~~~~~~~\r\n{0}\r\n~~~~~~~~~~~~\r\n<code>📌Matched By {1} Filter</code>\r\n<code>📖Results:</code>\r\n{2}\r\n⏰ReceiveReq: {3}\r\n⏰PostDteTime: {4}\r\n~~~~~~~~~~~~\r\n{5}";
 
-                    if (!string.IsNullOrEmpty(reqChannelMessage.Time))
+                    if (string.IsNullOrEmpty(reqChannelMessage.Time))
                     {
                         reqChannelMessage.Time = $"{InfrastructureLayer.HelperClass.ConvertCalendar.MiladiToShamsi(DateTime.Now)} - {DateTime.Now.Hour}:{DateTime.Now.Minute}:{DateTime.Now.Second}";
                     }
@@ -468,7 +468,7 @@ namespace Tallarel.Api.Controllers
                 foreach (var item in req.ListPrice)
                 {
                     DomainLayer.LablePrice findLable = lables.Entity.Find(m => m.Id == item.lableId);
-                    msgPost += $"{findLable.FaName} : {CheckStr.ToSplitPrice(item.price.ToString())}" + Environment.NewLine;
+                    msgPost += $"{findLable?.FaName} : {CheckStr.ToSplitPrice(item.price.ToString())}" + Environment.NewLine;
 
                     PriceService priceService = new PriceService();
 
