@@ -44,7 +44,7 @@ namespace Tallarel.Api.HelperClass.Bot
             int i = 0;
             foreach (var item in list)
             {
-                keys.Add(new InlineKeyboardButton(item.Text));
+                keys.Add(InlineKeyboardButton.WithCallbackData(item.Text, item.Value));
                 i++;
             }
 

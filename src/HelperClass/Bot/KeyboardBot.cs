@@ -29,7 +29,7 @@ namespace Tallarel.Api.HelperClass.Bot
                 i++;
             }
            
-            var res = new ReplyKeyboardMarkup(rows);
+            var res = new ReplyKeyboardMarkup(rows) { ResizeKeyboard = resizeBtn };
             return res;
         }
         public static async Task SendListKeyToBot(List<string> Keys,string chatId , int keyInRow = 1, bool sizeChieldBtn = false, string textMessage = "👇یکی از دکمه های زیر را انتخاب کنید")
