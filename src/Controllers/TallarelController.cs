@@ -28,7 +28,7 @@ namespace Tallarel.Api.Controllers
         [Route("v1/m/tc/")]
         public async Task<IHttpActionResult> TestConnection()
         {
-            return Json(new f<string>("Ok"));
+            return Json(new { message = "Ok" });
         }
 
         [HttpPost]
@@ -99,16 +99,16 @@ namespace Tallarel.Api.Controllers
                         var re_Calc_Mesghal_Gram = await CalcGold.Calc_TalaJahani_Async();
                     }
 
-                    return Json(new d<bool, string>(true, "اطلاعات با موفقیت ثبت گردید."));
+                    return Json(new { success = true, message = "اطلاعات با موفقیت ثبت گردید." });
                 }
                 else
                 {
-                    return Json(new d<bool, string>(false, resInsertPrice.Message));
+                    return Json(new { success = false, message = resInsertPrice.Message });
                 }
             }
             catch (Exception ex)
             {
-                return Json(new d<bool, string>(false, "در روند اجرای برنامه خطایی رخ داد+++."));
+                return Json(new { success = false, message = "در روند اجرای برنامه خطایی رخ داد+++." });
             }
         }
 
@@ -260,7 +260,7 @@ namespace Tallarel.Api.Controllers
                 }
                 else
                 {
-                    return Json(new d<bool, string>(false, "توکن منقضی شده است."));
+                    return Json(new { success = false, message = "توکن منقضی شده است." });
                 }
 
                 resultMessage += $"⏰ReceiveReq: {reqChannelMessage.Time}" + Environment.NewLine;
@@ -269,11 +269,11 @@ namespace Tallarel.Api.Controllers
                 resultMessage += $"📥 {reciveFrom}";
 
 
-                return Json(new d<bool, string>(true, resultMessage));
+                return Json(new { success = true, message = resultMessage });
             }
             catch (Exception ex)
             {
-                return Json(new d<bool, string>(false, ex.Message));
+                return Json(new { success = false, message = ex.Message });
             }
         }
 
@@ -426,7 +426,7 @@ namespace Tallarel.Api.Controllers
                 else
                 {
                     await BotApi.SendMessageToChannelIncoming("توکن منقضی شده است.");
-                    return Json(new d<bool, string>(false, "توکن منقضی شده است."));
+                    return Json(new { success = false, message = "توکن منقضی شده است." });
                 }
 
                 resultMessage += $"⏰ReceiveReq: {reqChannelMessage.Time}" + Environment.NewLine;
@@ -436,12 +436,12 @@ namespace Tallarel.Api.Controllers
 
                 await BotApi.SendMessageToChannelIncoming(reqChannelMessage.Message + Environment.NewLine + "~~~~~~~~~~~~" + Environment.NewLine + resultMessage);
 
-                return Json(new d<bool, string>(true, resultMessage));
+                return Json(new { success = true, message = resultMessage });
             }
             catch (Exception ex)
             {
                 await BotApi.SendMessageToChannelIncoming("در روند اجرای برنامه خطایی رخ داد.");
-                return Json(new d<bool, string>(false, ex.Message));
+                return Json(new { success = false, message = ex.Message });
             }
         }
 
@@ -453,7 +453,7 @@ namespace Tallarel.Api.Controllers
             {
                 if (req == null)
                 {
-                    return Json(new d<bool, string>(false, "Req Is Null"));
+                    return Json(new { success = false, message = "Req Is Null" });
                 }
 
                 //خواندن لابل های کهن
@@ -507,11 +507,11 @@ namespace Tallarel.Api.Controllers
                 var botClient = new Telegram.Bot.TelegramBotClient(new Telegram.Bot.TelegramBotClientOptions(token, ConfigurationManager.AppSettings["botApiUrl"]));
                 var msg = await botClient.SendMessage(chatId: "@samplepricechannel", msgPost);
 
-                return Json(new d<bool, string>(true, resMsg));
+                return Json(new { success = true, message = resMsg });
             }
             catch (Exception ex)
             {
-                return Json(new d<bool, string>(false, "در درج قیمت خطایی رخ داد."));
+                return Json(new { success = false, message = "در درج قیمت خطایی رخ داد." });
             }
         }
 
@@ -536,16 +536,16 @@ namespace Tallarel.Api.Controllers
                             EnName = item.EnName
                         });
                     }
-                    return Json(new e<bool, string, List<LablePriceViewModel>>(true, "لیست با موفقیت بارگزاری شد.", resLables));
+                    return Json(new { success = true, message = "لیست با موفقیت بارگزاری شد.", entity = resLables });
                 }
                 else
                 {
-                    return Json(new d<bool, string>(false, "در بارگزاری لیست خطایی رخ داد."));
+                    return Json(new { success = false, message = "در بارگزاری لیست خطایی رخ داد." });
                 }
             }
             catch (Exception ex)
             {
-                return Json(new d<bool, string>(false, "در انجام عملیات خطایی رخ داد."));
+                return Json(new { success = false, message = "در انجام عملیات خطایی رخ داد." });
             }
         }
 
@@ -582,16 +582,16 @@ namespace Tallarel.Api.Controllers
                         });
                     }
 
-                    return Json(new g<bool, List<PriceApi>, string>(true, priceApi, "قیمت ها با موفقیت بارگزاری گردید."));
+                    return Json(new { success = true, entity = priceApi, message = "قیمت ها با موفقیت بارگزاری گردید." });
                 }
                 else
                 {
-                    return Json(new g<bool, string, string>(false, "", "در انجام عملیات خطایی رخ داد."));
+                    return Json(new { success = false, entity = "", message = "در انجام عملیات خطایی رخ داد." });
                 }
             }
             catch (Exception ex)
             {
-                return Json(new d<bool, string>(false, "در روند اجرای برنامه خطایی رخ داد."));
+                return Json(new { success = false, message = "در روند اجرای برنامه خطایی رخ داد." });
             }
         }
 
@@ -643,16 +643,16 @@ namespace Tallarel.Api.Controllers
                         }
                     }
 
-                    return Json(new g<bool, List<PriceApi>, string>(true, priceApi, "قیمت ها با موفقیت بارگزاری گردید."));
+                    return Json(new { success = true, entity = priceApi, message = "قیمت ها با موفقیت بارگزاری گردید." });
                 }
                 else
                 {
-                    return Json(new g<bool, string, string>(false, "", "در انجام عملیات خطایی رخ داد."));
+                    return Json(new { success = false, entity = "", message = "در انجام عملیات خطایی رخ داد." });
                 }
             }
             catch (Exception ex)
             {
-                return Json(new d<bool, string>(false, "در روند اجرای برنامه خطایی رخ داد."));
+                return Json(new { success = false, message = "در روند اجرای برنامه خطایی رخ داد." });
             }
         }
 
@@ -692,16 +692,16 @@ namespace Tallarel.Api.Controllers
                     TempOldPrice temp = new TempOldPrice { LableId = getItemPrice.Entity.LableId, Price = getItemPrice.Entity.NewPrice.ToString(), LableName = getItemPrice.Entity.LableEnName, Category = token, PriceNum = getItemPrice.Entity.NewPrice };
                     var resTemp = _oldPriceService.InsertOrUpdate(temp);
 
-                    return Json(new g<bool, PriceApi, string>(true, priceApi, "قیمت با موفقیت بارگزاری گردید."));
+                    return Json(new { success = true, entity = priceApi, message = "قیمت با موفقیت بارگزاری گردید." });
                 }
                 else
                 {
-                    return Json(new g<bool, string, string>(false, "", getItemPrice.Message));
+                    return Json(new { success = false, entity = "", message = getItemPrice.Message });
                 }
             }
             catch (Exception ex)
             {
-                return Json(new d<bool, string>(false, "در روند اجرای برنامه خطایی رخ داد."));
+                return Json(new { success = false, message = "در روند اجرای برنامه خطایی رخ داد." });
             }
         }
 
@@ -752,11 +752,11 @@ namespace Tallarel.Api.Controllers
                     }
                 }
 
-                return Json(new g<bool, List<PriceApi>, string>(true, resp, "قیمت با موفقیت بارگزاری گردید."));
+                return Json(new { success = true, entity = resp, message = "قیمت با موفقیت بارگزاری گردید." });
             }
             catch (Exception ex)
             {
-                return Json(new d<bool, string>(false, "در روند اجرای برنامه خطایی رخ داد."));
+                return Json(new { success = false, message = "در روند اجرای برنامه خطایی رخ داد." });
             }
         }
 
@@ -768,11 +768,11 @@ namespace Tallarel.Api.Controllers
             {
                 PriceService priceService = new PriceService();
                 var res = priceService.RemoveExtraPrices(perDate, lableId, AreYouSureForDelete);
-                return Json(new d<bool, string>(true, res.Message));
+                return Json(new { success = true, message = res.Message });
             }
             catch (Exception ex)
             {
-                return Json(new d<bool, string>(false, ex.Message));
+                return Json(new { success = false, message = ex.Message });
             }
         }
 
@@ -823,11 +823,11 @@ namespace Tallarel.Api.Controllers
                         var res = _priceService.RemoveExtraPrices(item, lableId, AreYouSureForDelete);
                     }
                 }
-                return Json(new d<bool, string>(true, $"ok"));
+                return Json(new { success = true, message = "ok" });
             }
             catch (Exception ex)
             {
-                return Json(new d<bool, string>(false, ex.Message));
+                return Json(new { success = false, message = ex.Message });
             }
         }
 
@@ -844,7 +844,7 @@ namespace Tallarel.Api.Controllers
                 {
                     if (rep.Entity.Count == 0)
                     {
-                        return Json(new d<bool, string>(false, InfrastructureLayer.Resource.MessageResource.NotFoundRecord));
+                        return Json(new { success = false, message = InfrastructureLayer.Resource.MessageResource.NotFoundRecord });
                     }
                     var resLable = _lablePriceService.GetById(lableId);
 
@@ -855,17 +855,17 @@ namespace Tallarel.Api.Controllers
                     var Max = rep.Entity.Max(p => p.Price);      //قیمت روز - بالاترین
                     var Min = rep.Entity.Min(p => p.Price);      //قیمت روز - پایین ترین
 
-                    var t = new h<double, double, double, double, string>(InitialPrice, ClosingPrice, Max, Min, currency);
-                    return Json(new e<bool, string, h<double, double, double, double, string>>(true, InfrastructureLayer.Resource.MessageResource.LoadedSuccessfully, t));
+                    var dailyReport = new { initialPrice = InitialPrice, closingPrice = ClosingPrice, max = Max, min = Min, currency };
+                    return Json(new { success = true, message = InfrastructureLayer.Resource.MessageResource.LoadedSuccessfully, entity = dailyReport });
                 }
                 else
                 {
-                    return Json(new d<bool, string>(false, rep.Message));
+                    return Json(new { success = false, message = rep.Message });
                 }
             }
             catch (Exception ex)
             {
-                return Json(new d<bool, string>(false, ex.Message));
+                return Json(new { success = false, message = ex.Message });
             }
         }
     }
