@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Drawing.Text;
 using System.IO;
@@ -117,10 +116,8 @@ namespace Tallarel.Api.HelperClass
                         var fontFamily = new FontFamily(location.FontFamily);
                         Font font = new Font(fontFamily, (float)location.FontSize);
 
-                        PointF locatin = new PointF(x: (float)location.X, y: (float)location.Y);
+                        PointF point = new PointF(x: (float)location.X, y: (float)location.Y);
 
-
-                        GraphicsPath path = new GraphicsPath();
 
                         StringFormat stringFormat = new StringFormat();
 
@@ -135,14 +132,10 @@ namespace Tallarel.Api.HelperClass
 
                         g.TextRenderingHint = TextRenderingHint.AntiAliasGridFit;
 
-                        g.DrawString(location.Text, font, brush, locatin, stringFormat);
-
-
-                        SizeF stringSize = g.MeasureString(location.Text, font, locatin, stringFormat);
+                        g.DrawString(location.Text, font, brush, point, stringFormat);
 
                         font.Dispose();
                         fontFamily.Dispose();
-                        path.Dispose();
                         stringFormat.Dispose();
                         brush.Dispose();
                     }
@@ -152,38 +145,32 @@ namespace Tallarel.Api.HelperClass
                 }
 
 
-                var fileName = savePhotoByName;
+                var codecInfo = GetEncoder(ImageFormat.Jpeg);
 
-
-                using (Bitmap imageResize = new Bitmap(bitmap, new Size(bitmap.Width, bitmap.Height)))
+                // Any extension other than .png is saved with the JPEG encoder.
+                if (extension == ".png")
                 {
-                    var codecInfo = GetEncoder(ImageFormat.Jpeg);
-
-                    // Any extension other than .png is saved with the JPEG encoder.
-                    if (extension == ".png")
-                    {
-                        codecInfo = GetEncoder(ImageFormat.Png);
-                    }
-                    else
-                    {
-                        codecInfo = GetEncoder(ImageFormat.Jpeg);
-                    }
-
-                    // ذخیره ی فایل  با کیفیت 50 درصد
-                    EncoderParameters encoderPar = new EncoderParameters(1);
-                    encoderPar.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, 50L);
-
-                    // The file is named from the given name plus the background's extension.
-                    string address = $"~/{savePhotoToAddress}/{fileName}{extension}";
-
-
-                    //ما نقشه را با یکی از فرمت های ژپگ یا پی ان جی براساس اطلاعات ارسالی ذخیره میکنیم
-                    bitmap.Save(HostingEnvironment.MapPath(address), codecInfo, encoderPar);
+                    codecInfo = GetEncoder(ImageFormat.Png);
                 }
+                else
+                {
+                    codecInfo = GetEncoder(ImageFormat.Jpeg);
+                }
+
+                // ذخیره ی فایل  با کیفیت 50 درصد
+                EncoderParameters encoderPar = new EncoderParameters(1);
+                encoderPar.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, 50L);
+
+                // The file is named from the given name plus the background's extension.
+                string address = $"~/{savePhotoToAddress}/{savePhotoByName}{extension}";
+
+
+                //ما نقشه را با یکی از فرمت های ژپگ یا پی ان جی براساس اطلاعات ارسالی ذخیره میکنیم
+                bitmap.Save(HostingEnvironment.MapPath(address), codecInfo, encoderPar);
 
                 result.IsSuccess = true;
 
-                result.Message = String.Format("/" + savePhotoToAddress + "/{0}{1}", fileName.ToString(), extension);
+                result.Message = String.Format("/" + savePhotoToAddress + "/{0}{1}", savePhotoByName, extension);
 
 
                 return result;
@@ -216,7 +203,7 @@ namespace Tallarel.Api.HelperClass
             {
                 DateTime today = DateTime.Now;
 
-                bool tod = InfrastructureLayer.HelperClass.ConvertCalendar.GetTodayGhamari(out int d, out int m, out int y, out string rozHaftePishin);
+                InfrastructureLayer.HelperClass.ConvertCalendar.GetTodayGhamari(out int d, out int m, out int y, out string ghamariMonthName);
 
 
 
@@ -225,14 +212,13 @@ namespace Tallarel.Api.HelperClass
 
                 string perMonthOfYear = InfrastructureLayer.HelperClass.ConvertCalendar.PerMonthOfYear(today);
                 string monthOfYear = InfrastructureLayer.HelperClass.ConvertCalendar.MonthOfYearPersianLanguege(today);
-                string raghiMonth = rozHaftePishin;
                 string perYear = InfrastructureLayer.HelperClass.ConvertCalendar.PerYear(today).ToString();
 
                 string year = today.Year.ToString();
-                string raghiYear = d.ToString();
-                string raghiMonthNumberLatin = InfrastructureLayer.HelperClass.ConvertCalendar.PerDayOfMonth(today).ToString();
-                string monthCurrent = today.Day.ToString();
-                string mahGhamary = y.ToString();
+                string ghamariDay = d.ToString();
+                string perDayOfMonth = InfrastructureLayer.HelperClass.ConvertCalendar.PerDayOfMonth(today).ToString();
+                string dayOfMonth = today.Day.ToString();
+                string ghamariYear = y.ToString();
 
 
 
@@ -243,14 +229,14 @@ namespace Tallarel.Api.HelperClass
                    dayOfWeek,
                    perMonthOfYear,
                    monthOfYear,
-                   raghiMonth,
+                   ghamariMonthName,
                    perYear,
 
                    year,
-                   raghiYear,
-                   raghiMonthNumberLatin,
-                   monthCurrent,
-                    mahGhamary
+                   ghamariDay,
+                   perDayOfMonth,
+                   dayOfMonth,
+                    ghamariYear
                 };
 
 
@@ -260,9 +246,9 @@ namespace Tallarel.Api.HelperClass
 
 
 
-                var deserializeObject = JsonConvert.DeserializeObject<List<ReqDrowPhoto>>(file);
+                var templates = JsonConvert.DeserializeObject<List<ReqDrowPhoto>>(file);
 
-                if (deserializeObject != null)
+                if (templates != null)
                 {
 
                     var address = HostingEnvironment.MapPath("~/Content/Calendar/Export");
@@ -287,22 +273,22 @@ namespace Tallarel.Api.HelperClass
                     }
 
                     // The loop runs from 1 so that the number can also serve as the file suffix.
-                    for (int i = 1; i <= deserializeObject.Count; i++)
+                    for (int i = 1; i <= templates.Count; i++)
                     {
                         int IndexText = 0;
                         // A template with more than ten locations runs past the end of the list
                         // and throws, which ends the whole run through the catch.
-                        foreach (var item in deserializeObject[i - 1].Locations)
+                        foreach (var item in templates[i - 1].Locations)
                         {
                             item.Text = allItemForPrint[IndexText];
                             IndexText++;
                         }
 
-                        deserializeObject[i - 1].PicAddress = System.Configuration.ConfigurationManager.AppSettings["mediaUrl"] + deserializeObject[i - 1].PicAddress;
+                        templates[i - 1].PicAddress = System.Configuration.ConfigurationManager.AppSettings["mediaUrl"] + templates[i - 1].PicAddress;
 
 
                         // The first template that fails ends the run with its failure.
-                        ResponceModel resDrow = DrowTextToPhotoUrl(deserializeObject[i - 1], "/Content/Calendar/Export/", "Calendar_" + i);
+                        ResponceModel resDrow = DrowTextToPhotoUrl(templates[i - 1], "/Content/Calendar/Export/", "Calendar_" + i);
                         if (!resDrow.IsSuccess)
                         {
                             return resDrow;
