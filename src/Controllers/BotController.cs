@@ -16,12 +16,12 @@ namespace Tallarel.Api.Controllers
         {
             try
             {
-                var test = await HelperClass.Bot.BotApi.SendTextMessageAsync(req.chatId, req.text, req.pinMessage, req.parseModeEnum);
+                var res = await HelperClass.Bot.BotApi.SendTextMessageAsync(req.chatId, req.text, req.pinMessage, req.parseModeEnum);
                 return Json(new
                 {
-                    isSuccess = test.IsSuccess,
-                    message = test.Message,
-                    messageId = test.Entity?.MessageId
+                    isSuccess = res.IsSuccess,
+                    message = res.Message,
+                    messageId = res.Entity?.MessageId
                 });
             }
             catch (Exception w)

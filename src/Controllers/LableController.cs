@@ -27,13 +27,13 @@ namespace Tallarel.Api.Controllers
                 var res = svc.GetById(lableId);
                 if (res.IsSuccess)
                 {
-                    LablePriceViewModel xx = new LablePriceViewModel()
+                    LablePriceViewModel lable = new LablePriceViewModel()
                     {
                         Id = res.Entity.Id,
                         EnName = res.Entity.EnName,
                         FaName = res.Entity.FaName
                     };
-                    return Json(new { success = true, message = "اطلاعات با موفقیت بارگزاری گردید.", lable = xx });
+                    return Json(new { success = true, message = "اطلاعات با موفقیت بارگزاری گردید.", lable });
                 }
 
                 return Json(new { success = false, message = "در بارگزاری اطلاعات خطایی رخ داد." });
@@ -59,7 +59,7 @@ namespace Tallarel.Api.Controllers
                     var res = svc.GetById(lableId);
                     if (res.IsSuccess)
                     {
-                        LablePriceViewModel xx = new LablePriceViewModel()
+                        LablePriceViewModel lable = new LablePriceViewModel()
                         {
                             Id = res.Entity.Id,
                             EnName = res.Entity.EnName,
@@ -68,7 +68,7 @@ namespace Tallarel.Api.Controllers
                             PriceChangesBuy = res.Entity.PriceChangesBuy,
                             StatusLable = res.Entity.StatusLable
                         };
-                        return Json(new { success = true, message = "اطلاعات با موفقیت بارگزاری گردید.", lable = xx });
+                        return Json(new { success = true, message = "اطلاعات با موفقیت بارگزاری گردید.", lable });
                     }
                     return Json(new { success = false, message = "در بارگزاری اطلاعات خطایی رخ داد." });
                 }
@@ -85,7 +85,7 @@ namespace Tallarel.Api.Controllers
                     if (storPricelable != null)
                     {
                         // FaName carries the store's custom name, not the label's Persian name.
-                        LablePriceViewModel xx = new LablePriceViewModel()
+                        LablePriceViewModel lable = new LablePriceViewModel()
                         {
                             Id = storPricelable.LablePriceId,
                             EnName = result.Entity.EnName,
@@ -94,7 +94,7 @@ namespace Tallarel.Api.Controllers
                             PriceChangesBuy = storPricelable.PriceChangesBuy,
                             StatusLable = storPricelable.StatusLable
                         };
-                        return Json(new { success = true, message = "اطلاعات با موفقیت بارگزاری گردید.", lable = xx });
+                        return Json(new { success = true, message = "اطلاعات با موفقیت بارگزاری گردید.", lable });
                     }
                     return Json(new { success = false, message = "در بارگزاری اطلاعات خطایی رخ داد." });
                 }

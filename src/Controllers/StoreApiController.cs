@@ -101,7 +101,7 @@ namespace Tallarel.Api.Controllers
             {
                 IEnumerable<string> headerValues;
                 // Check for the existence of the header first
-                if (Request.Headers.TryGetValues("apikey", out headerValues).Equals(true))
+                if (Request.Headers.TryGetValues("apikey", out headerValues))
                 {
                     var apiKeyHeaderValue = headerValues.First();
 
@@ -112,7 +112,7 @@ namespace Tallarel.Api.Controllers
                     {
                         var hostip = HttpContext.Current.Request.UserHostAddress;
 
-                        var responceModel2 = storeApiService.InsertOrUpdateStoreApiLog(storeApi.Id, hostip);
+                        storeApiService.InsertOrUpdateStoreApiLog(storeApi.Id, hostip);
 
                         ReportLablePriceService reportLablePriceService = new ReportLablePriceService();
                         TempOldPriceService tempOldPriceService = new TempOldPriceService();
@@ -152,7 +152,7 @@ namespace Tallarel.Api.Controllers
 
 
 
-                                    var responceEntityDir = tempOldPriceService.GetDirectionPrice((int)LablesPrices.LableId, sale, apiKeyHeaderValue);
+                                    var responceEntityDir = tempOldPriceService.GetDirectionPrice(LablesPrices.LableId, sale, apiKeyHeaderValue);
                                     TempOldPrice tempOldPrice = new TempOldPrice { LableId = LablesPrices.LableId, Price = sale.ToString(), LableName = LablesPrices.LableEnName, Category = apiKeyHeaderValue, PriceNum = sale };
                                     ResponceModel responceModel = tempOldPriceService.InsertOrUpdate(tempOldPrice);
 
@@ -212,8 +212,8 @@ namespace Tallarel.Api.Controllers
         {
             StoreApiService storeApiService = new StoreApiService();
             var hostip = HttpContext.Current.Request.UserHostAddress;
-            var responceModel2 = storeApiService.InsertOrUpdateStoreApiLog(6, hostip);
-            return Json(responceModel2);
+            var responceModel = storeApiService.InsertOrUpdateStoreApiLog(6, hostip);
+            return Json(responceModel);
         }
     }
 }

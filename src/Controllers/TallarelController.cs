@@ -81,7 +81,7 @@ namespace Tallarel.Api.Controllers
                     {
                         if (req.lableId == settingValueInt)
                         {
-                            var re_Calc_Mesghal_Gram = await CalcGold.Calc_Mesghal_Gram_Async(req.price, $"calc by {req.price.ToString()}", true, null);
+                            var re_Calc_Mesghal_Gram = await CalcGold.Calc_Mesghal_Gram_Async(req.price, $"calc by {req.price}", true, null);
                         }
                     }
                     else
@@ -96,7 +96,7 @@ namespace Tallarel.Api.Controllers
                     //اگر تالا و نسبت طلا یکی از لیبل هارو داشت بقیه لیبل هارو رو محاسبه کن
                     if (req.lableId == 23 || req.lableId == 1)
                     {
-                        var re_Calc_Mesghal_Gram = await CalcGold.Calc_TalaJahani_Async();
+                        await CalcGold.Calc_TalaJahani_Async();
                     }
 
                     return Json(new { success = true, message = "اطلاعات با موفقیت ثبت گردید." });
@@ -180,7 +180,7 @@ namespace Tallarel.Api.Controllers
                                         var stringValue = CheckStr.ConvertNumberToEn(item.Value);
                                         if (CheckStr.IsNumeric(stringValue))
                                         {
-                                            var res = await _priceService.InsertAsync(item.Key, CheckStr.ConvertNumberToEn(item.Value), reciveFrom);
+                                            var res = await _priceService.InsertAsync(item.Key, stringValue, reciveFrom);
                                             if (res.IsSuccess)
                                             {
                                                 SettingService settingService = new SettingService();
@@ -345,7 +345,7 @@ namespace Tallarel.Api.Controllers
                                         var stringValue = CheckStr.ConvertNumberToEn(item.Value);
                                         if (CheckStr.IsFloatOrIntOrDouble(stringValue))
                                         {
-                                            var res = await _priceService.InsertAsync(item.Key, CheckStr.ConvertNumberToEn(item.Value), reciveFrom);
+                                            var res = await _priceService.InsertAsync(item.Key, stringValue, reciveFrom);
                                             if (res.IsSuccess)
                                             {
                                                 SettingService settingService = new SettingService();
@@ -447,7 +447,7 @@ namespace Tallarel.Api.Controllers
 
         [HttpPost]
         [Route("v1/m/lstprices/")]
-        public async Task<IHttpActionResult> InserListPriceT(ReqInsertListTallarelViewModel req)
+        public async Task<IHttpActionResult> InsertListPrice(ReqInsertListTallarelViewModel req)
         {
             try
             {
@@ -597,7 +597,7 @@ namespace Tallarel.Api.Controllers
 
         [HttpGet]
         [Route("v1/m/Goldprices/")]
-        public IHttpActionResult GetUpdatePrices()
+        public IHttpActionResult GetUpdateGoldPrices()
         {
             try
             {
@@ -778,7 +778,7 @@ namespace Tallarel.Api.Controllers
 
         [HttpPost]
         [Route("v1/m/RemoveExPInYear/")]
-        public IHttpActionResult RemoveExtraPricesInMonth(int lableId, string Year, bool AreYouSureForDelete = false)
+        public IHttpActionResult RemoveExtraPricesInYear(int lableId, string Year, bool AreYouSureForDelete = false)
         {
             try
             {

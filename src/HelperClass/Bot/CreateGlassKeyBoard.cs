@@ -73,23 +73,20 @@ namespace Tallarel.Api.HelperClass.Bot
             List<InlineKeyboardButton> lisBtn = null;
 
             var numOfRow = forrow.Count;
-            var rows = new InlineKeyboardMarkup(new InlineKeyboardButton[numOfRow][]);
-
-            var listRow2 = new InlineKeyboardButton[numOfRow][];
-            rows = listRow2;
-            var i2 = 0;
-            var j2 = 0;
+            var rows = new InlineKeyboardButton[numOfRow][];
+            var i = 0;
+            var j = 0;
             foreach (var numKEys in forrow)
             {
                 lisBtn = new List<InlineKeyboardButton>();
                 for (var k = 0; k < numKEys; k++)
                 {
-                    lisBtn.Add(keys[j2]);
-                    j2++;
+                    lisBtn.Add(keys[j]);
+                    j++;
                 }
 
-                listRow2[i2] = lisBtn.ToArray();
-                i2++;
+                rows[i] = lisBtn.ToArray();
+                i++;
 
             }
 
