@@ -18,8 +18,8 @@ namespace Tallarel.Api.Controllers
         {
             try
             {
-                OPS_Service oPS_Service = new OPS_Service();
-                ResponceModel responceModel = oPS_Service.CountUpState();
+                OPS_Service opsService = new OPS_Service();
+                ResponceModel responceModel = opsService.CountUpState();
                 return Json(new { success = responceModel.IsSuccess, Message = responceModel.Message });
 
             }
@@ -55,8 +55,8 @@ namespace Tallarel.Api.Controllers
         {
             try
             {
-                OPS_Service OPS_Service = new OPS_Service();
-                ResponceModel responceModel = OPS_Service.Login(viewModel.UserName, viewModel.Password);
+                OPS_Service opsService = new OPS_Service();
+                ResponceModel responceModel = opsService.Login(viewModel.UserName, viewModel.Password);
                 return Json(new { success = responceModel.IsSuccess, Message = responceModel.Message });
 
             }
@@ -75,7 +75,7 @@ namespace Tallarel.Api.Controllers
            
             try
             {
-                OPS_Service OPS_Service = new OPS_Service();
+                OPS_Service opsService = new OPS_Service();
                 if (string.IsNullOrEmpty(viewModel.UserName))
                 {
                     return Json(new { success = false, Message = string.Format(ErrorMessageResource.Required_formatString, "نام کاربری") });
@@ -98,7 +98,7 @@ namespace Tallarel.Api.Controllers
                 }
 
 
-                ResponceModel responceModel = OPS_Service.Insert_User(
+                ResponceModel responceModel = opsService.Insert_User(
                     new DomainLayer.User_OP
                     {
                         UserName  = viewModel.UserName,

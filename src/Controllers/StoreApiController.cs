@@ -96,7 +96,7 @@ namespace Tallarel.Api.Controllers
         [Route("store/prices/")]
         public IHttpActionResult GetPrices()
         {
-            List<Api_StoreGoldPrices> Api_StoreGoldPrices = new List<Api_StoreGoldPrices>();
+            List<Api_StoreGoldPrices> storeGoldPrices = new List<Api_StoreGoldPrices>();
             try
             {
                 IEnumerable<string> headerValues;
@@ -156,7 +156,7 @@ namespace Tallarel.Api.Controllers
                                     TempOldPrice tempOldPrice = new TempOldPrice { LableId = LablesPrices.LableId, Price = sale.ToString(), LableName = LablesPrices.LableEnName, Category = apiKeyHeaderValue, PriceNum = sale };
                                     ResponceModel responceModel = tempOldPriceService.InsertOrUpdate(tempOldPrice);
 
-                                    Api_StoreGoldPrices.Add(new Api_StoreGoldPrices
+                                    storeGoldPrices.Add(new Api_StoreGoldPrices
                                     {
                                         fa_slug = LableName,
                                         en_slug = LablesPrices.LableEnName,
@@ -177,7 +177,7 @@ namespace Tallarel.Api.Controllers
                             {
                                 foreach (var LablesPrices in responceEntity.Entity)
                                 {
-                                    Api_StoreGoldPrices.Add(new Api_StoreGoldPrices
+                                    storeGoldPrices.Add(new Api_StoreGoldPrices
                                     {
                                         fa_slug = LablesPrices.LableFaName,
                                         en_slug = LablesPrices.LableEnName,
@@ -188,22 +188,22 @@ namespace Tallarel.Api.Controllers
                                     });
                                 }
                             }
-                            return Json(new { success = true, Message = "", entity = Api_StoreGoldPrices });
+                            return Json(new { success = true, Message = "", entity = storeGoldPrices });
                         }
 
-                        return Json(new { success = false, Message = "در روند اجرای برنامه خطایی رخ داد.", entity = Api_StoreGoldPrices });
+                        return Json(new { success = false, Message = "در روند اجرای برنامه خطایی رخ داد.", entity = storeGoldPrices });
                     }
 
-                    return Json(new { success = false, Message = "توکن اشتباه میباشد.", entity = Api_StoreGoldPrices });
+                    return Json(new { success = false, Message = "توکن اشتباه میباشد.", entity = storeGoldPrices });
 
                 }
 
-                return Json(new { success = false, Message = "apikey تنظیم نشده است.", entity = Api_StoreGoldPrices });
+                return Json(new { success = false, Message = "apikey تنظیم نشده است.", entity = storeGoldPrices });
 
             }
             catch (Exception)
             {
-                return Json(new { success = false, Message = "در روند اجرای برنامه خطایی رخ داد.", entity = Api_StoreGoldPrices });
+                return Json(new { success = false, Message = "در روند اجرای برنامه خطایی رخ داد.", entity = storeGoldPrices });
             }
         }
 
