@@ -116,7 +116,6 @@ namespace Tallarel.Api.Controllers
 
                         ReportLablePriceService reportLablePriceService = new ReportLablePriceService();
                         TempOldPriceService tempOldPriceService = new TempOldPriceService();
-                        ChannelService ChannelService = new ChannelService();
                         StoreService storeService = new StoreService();
 
                         List<int> lableIds = new List<int>();

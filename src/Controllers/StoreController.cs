@@ -78,8 +78,7 @@ namespace Tallarel.Api.Controllers
 
                 ReportLablePriceService reportLablePriceService = new ReportLablePriceService();
                 StoreService storeService = new StoreService();
-                ChannelService channelService = new ChannelService();
-  
+
                 var StoreLablePrices = storeService.GetHobabLablePriceStore(storeId, lableId);
                 int? priceSourceId = null;
                 if (StoreLablePrices != null)

@@ -139,9 +139,6 @@ namespace Tallarel.Api.Controllers
 
                 if (checkApiKey)
                 {
-                    //پیام کسی که به کانال فورد کرده است یا پیام کانال
-                    string msgPostByFwOrSelf = "پیام کانال :\r\n~~~~~~~~~~~~\r\n{0}\r\n~~~~~~~~~~~~\r\n<code>📌Matched By {1} Filter</code>\r\n<code>📖Results:</code>\r\n{2}\r\n⏰ReceiveReq: {3}\r\n⏰PostDteTime: {4}\r\n~~~~~~~~~~~~\r\n{5}";
-
                     if (string.IsNullOrEmpty(reqChannelMessage.Time))
                     {
                         reqChannelMessage.Time = $"{InfrastructureLayer.HelperClass.ConvertCalendar.MiladiToShamsi(DateTime.Now)} - {DateTime.Now.Hour}:{DateTime.Now.Minute}:{DateTime.Now.Second}";
@@ -158,8 +155,6 @@ namespace Tallarel.Api.Controllers
                     resultMessage += $"💡 Channel Filters: {filtersByPost.Entity.Count}" + Environment.NewLine + Environment.NewLine;
                     if (filtersByPost.IsSuccess)
                     {
-                        bool stopCheckFilter = false;
-                        string matchesFilter = "";
                         int indexChannelFilter = 1;
                         foreach (var pf in filtersByPost.Entity)
                         {
@@ -172,7 +167,6 @@ namespace Tallarel.Api.Controllers
                                 if (resExpractPriceInChannelMessage.IsSuccess)
                                 {
                                     PriceService _priceService = new PriceService();
-                                    int countTrueFilter = 0;
                                     string prices = "";
                                     resultMessage += $"▫️ Item Filter : {resExpractPriceInChannelMessage.Entity.Count}" + Environment.NewLine;
                                     foreach (var item in resExpractPriceInChannelMessage.Entity)
@@ -234,8 +228,6 @@ namespace Tallarel.Api.Controllers
                                         {
                                             prices += $"⚠️ Not Number: {item.Value} " + Environment.NewLine;
                                         }
-
-                                        countTrueFilter++;
                                     }
 
                                     resultMessage += prices + Environment.NewLine;
@@ -304,9 +296,6 @@ namespace Tallarel.Api.Controllers
 
                 if (checkApiKey)
                 {
-                    //پیام کسی که به کانال فورد کرده است یا پیام کانال
-                    string msgPostByFwOrSelf = "پیام کانال :\r\n~~~~~~~~~~~~\r\n{0}\r\n~~~~~~~~~~~~\r\n<code>📌Matched By {1} Filter</code>\r\n<code>📖Results:</code>\r\n{2}\r\n⏰ReceiveReq: {3}\r\n⏰PostDteTime: {4}\r\n~~~~~~~~~~~~\r\n{5}";
-
                     if (string.IsNullOrEmpty(reqChannelMessage.Time))
                     {
                         reqChannelMessage.Time = $"{InfrastructureLayer.HelperClass.ConvertCalendar.MiladiToShamsi(DateTime.Now)} - {DateTime.Now.Hour}:{DateTime.Now.Minute}:{DateTime.Now.Second}";
@@ -323,8 +312,6 @@ namespace Tallarel.Api.Controllers
                     resultMessage += $"💡 Channel Filters: {filtersByPost.Entity.Count}" + Environment.NewLine + Environment.NewLine;
                     if (filtersByPost.IsSuccess)
                     {
-                        bool stopCheckFilter = false;
-                        string matchesFilter = "";
                         int indexChannelFilter = 1;
                         foreach (var pf in filtersByPost.Entity)
                         {
@@ -337,7 +324,6 @@ namespace Tallarel.Api.Controllers
                                 if (resExpractPriceInChannelMessage.IsSuccess)
                                 {
                                     PriceService _priceService = new PriceService();
-                                    int countTrueFilter = 0;
                                     string prices = "";
                                     resultMessage += $"▫️ Item Filter : {resExpractPriceInChannelMessage.Entity.Count}" + Environment.NewLine;
                                     foreach (var item in resExpractPriceInChannelMessage.Entity)
@@ -399,8 +385,6 @@ namespace Tallarel.Api.Controllers
                                         {
                                             prices += "⚠️ Not Number" + Environment.NewLine;
                                         }
-
-                                        countTrueFilter++;
                                     }
 
                                     resultMessage += prices + Environment.NewLine;
@@ -668,7 +652,6 @@ namespace Tallarel.Api.Controllers
                 PriceApi priceApi = new PriceApi();
                 if (getItemPrice.IsSuccess)
                 {
-                    string direction = "";
                     TempOldPriceService _oldPriceService = new TempOldPriceService();
 
                     var resDirection = _oldPriceService.GetDirectionPrice(getItemPrice.Entity.LableId, getItemPrice.Entity.NewPrice, token);
@@ -722,7 +705,6 @@ namespace Tallarel.Api.Controllers
                     PriceApi priceApi = new PriceApi();
                     if (getItemPrice.IsSuccess)
                     {
-                        string direction = "";
                         TempOldPriceService _oldPriceService = new TempOldPriceService();
 
                         var resDirection = _oldPriceService.GetDirectionPrice(getItemPrice.Entity.LableId, getItemPrice.Entity.NewPrice, req.Token);
@@ -816,8 +798,6 @@ namespace Tallarel.Api.Controllers
                             }
                             break;
                     }
-
-                    string resString = "";
                     foreach (var item in lstDays)
                     {
                         var res = _priceService.RemoveExtraPrices(item, lableId, AreYouSureForDelete);
