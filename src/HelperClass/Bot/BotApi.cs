@@ -121,9 +121,7 @@ namespace Tallarel.Api.HelperClass.Bot
 
                 var response = request.GetResponse();
 
-                var stream = response.GetResponseStream();
-
-                using (var photoResponse = stream)
+                using (var photoResponse = response.GetResponseStream())
                 {
                     var inputFileStream = new InputFileStream(photoResponse);
                     var message = await bot.SendSticker(chatId, inputFileStream);

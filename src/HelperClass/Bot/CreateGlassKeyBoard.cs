@@ -41,11 +41,9 @@ namespace Tallarel.Api.HelperClass.Bot
 
             var keys = new List<InlineKeyboardButton>();
 
-            int i = 0;
             foreach (var item in list)
             {
                 keys.Add(InlineKeyboardButton.WithCallbackData(item.Text, item.Value));
-                i++;
             }
 
             int forEachRow = 2;
