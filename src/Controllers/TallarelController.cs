@@ -213,7 +213,7 @@ namespace Tallarel.Api.Controllers
                                                     {
                                                         //محاسبه تالا جواهری
                                                         var resTalaJahani = PriceHelper.RoundTooman((resultGoldRatioPossition.Entity.NewPrice * resultTala.Entity.NewPrice) / 9.57, 1000);
-                                                        var res1 = await _priceService.InsertAsync(57, resTalaJahani.ToString(), "ClientBot calc");
+                                                        await _priceService.InsertAsync(57, resTalaJahani.ToString(), "ClientBot calc");
                                                     }
                                                 }
 
@@ -370,7 +370,7 @@ namespace Tallarel.Api.Controllers
                                                     {
                                                         //محاسبه تالا جواهری
                                                         var resTalaJahani = PriceHelper.RoundTooman((resultGoldRatioPossition.Entity.NewPrice * resultTala.Entity.NewPrice) / 9.57, 1000);
-                                                        var res1 = await _priceService.InsertAsync(57, resTalaJahani.ToString(), "ClientBot calc");
+                                                        await _priceService.InsertAsync(57, resTalaJahani.ToString(), "ClientBot calc");
                                                     }
                                                 }
 
