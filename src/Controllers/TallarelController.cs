@@ -3,7 +3,6 @@ using DomainLayer;
 using InfrastructureLayer.Helper;
 using InfrastructureLayer.HelperClass;
 using InfrastructureLayer.Models.Responce;
-using InfrastructureLayer.ViewModels;
 using InfrastructureLayer.ViewModels.TallarelApi;
 using InfrastructureLayer.ViewModels.PostFilter;
 using InfrastructureLayer.ViewModels.PriceGold;
